@@ -1,0 +1,6 @@
+namespace AzureStorageClient.Shared {
+    public interface IJsonHandler {
+        string SerializeObject(object value);
+        T DeserializeObject<T>(string value);
+    }
+}

@@ -1,0 +1,10 @@
+namespace AzureStorageClient.VersionManagement
+{
+    public class VersionManagerConfig
+    {
+        public string IndexTableName;
+        public int TableCreationTimeoutMs = 1000;
+        public int QueryTimeoutMs = 1000;
+        public int InsertUpdateTimeoutMs = 1000;
+    }
+}

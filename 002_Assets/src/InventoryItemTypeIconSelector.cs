@@ -1,0 +1,36 @@
+using System.CodeDom;
+using SimpleBind.DataBinding;
+using SimpleBind.EventBinding;
+using SimpleBind.Parsing;
+using SimpleBind.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class InventoryItemTypeIconSelector : MonoBehaviour
+{
+    public Image InventoryItemImage;
+
+    public Sprite WeaponIcon;
+    public Sprite ArmorIcon;
+    public Sprite TreasureIcon;
+
+    public string SelectedIcon
+    {
+        get { return string.Empty; }
+        set
+        {
+            if (value == "WEPN")
+            {
+                InventoryItemImage.sprite = WeaponIcon;
+            }
+            else if (value == "ARMR")
+            {
+                InventoryItemImage.sprite = ArmorIcon;
+            }
+            else
+            {
+                InventoryItemImage.sprite = TreasureIcon;
+            }
+        }
+    }
+}

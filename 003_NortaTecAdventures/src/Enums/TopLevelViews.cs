@@ -1,0 +1,10 @@
+namespace NortaTec.Adventures.Enums
+{
+    public enum TopLevelViews
+    {
+        ChooseAdventure,
+        CharacterCreation,
+        CharacterMenu,
+        Adventure
+    }
+}

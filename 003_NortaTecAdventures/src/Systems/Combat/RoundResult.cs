@@ -1,0 +1,9 @@
+namespace NortaTec.Adventures.Systems.Combat
+{
+    public enum RoundResult
+    {
+        Won,
+        Lost,
+        Tie
+    }
+}

@@ -1,0 +1,8 @@
+namespace NortaTec.Adventures.Systems.Navigation
+{
+    public interface INavigationSystem
+    {
+        void SetNextRoomId(string roomId);
+        void Update();
+    }
+}

@@ -1,0 +1,31 @@
+using NortaTec.Adventures.Data.AdventureEnums;
+using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
+using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.AdventureModels.Interfaces;
+
+namespace NortaTec.Adventures.Data.AdventureEvents
+{
+    public class AchievementEvent : AdventureEvent, INextEventId
+    {
+        public string Key { get; set; }
+        public int NextEventId { get; set; }
+
+        public override AdventureEvent Clone()
+        {
+            var result = new AchievementEvent()
+            {
+                Key = Key,
+                NextEventId = NextEventId
+            };
+
+            CloneTo(result);
+
+            return result;
+        }
+
+        public override void Reset()
+        {
+
+        }
+    }
+}

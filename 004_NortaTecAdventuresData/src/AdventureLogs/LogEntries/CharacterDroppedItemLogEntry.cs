@@ -1,0 +1,23 @@
+using System;
+using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.AdventureModels.Interfaces;
+
+namespace NortaTec.Adventures.Data.AdventureLogs.LogEntries
+{
+    public class CharacterDroppedItemLogEntry : IAdventureLogEntry
+    {
+        public int LogEntryId { get; set; }
+        public DateTime TimeStamp { get; set; }
+        public Guid CharcaterGuid { get; set; }
+        public AdventureObjectLog Item { get; set; }
+
+        public CharacterDroppedItemLogEntry() { }
+
+        public CharacterDroppedItemLogEntry(Character character, AdventureObject item)
+        {
+            TimeStamp = DateTime.Now;
+            CharcaterGuid = character.Guid;
+            Item = new AdventureObjectLog(item);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace NortaTec.Adventures.Data.AdventureModels
+{
+    public interface IItemCriteria
+    {
+        IItemCriteria Clone();
+        bool MeetsCriteria(AdventureObject target);
+    }
+}

@@ -1,0 +1,7 @@
+namespace NortaTec.Core.Threading
+{
+    public class ActionAttemptResult<T> : ActionAttemptResult
+    {
+        public T Data { get; set; }
+    }
+}
