@@ -12,7 +12,7 @@ namespace AzureStorageClient.Storage
         public BlobStorageClient SetStorageService(IStorageServiceClient storageService)
         {
             this.m_storageService = storageService;
-            m_url = string.Format("https://{0}.blob.core.windows.net/", m_storageService.AccountName);
+            m_url = Globals.GetServiceUrl("Blob", m_storageService.AccountName);
 
             return this;
         }
@@ -25,7 +25,7 @@ namespace AzureStorageClient.Storage
                 //--by pass conflict error
                 if (callbackResponse.Status != CallBackResult.Success || Globals.DebugFlag == false)
                 {
-                    if (callbackResponse.Status == CallBackResult.ResourceExists)
+                    if (callbackResponse.Status == CallBackResult.ResourceExists || callbackResponse.Status == CallBackResult.Conflict)
                         callbackResponse.Status = CallBackResult.Success;
                 }
                 response.TryClose();

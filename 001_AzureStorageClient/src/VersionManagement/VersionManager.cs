@@ -37,11 +37,12 @@ namespace AzureStorageClient.VersionManagement
         {
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                var response = new CallbackResponse();
+                CallbackResponse response = null;
                 TableStorage.CreateTableIfNotExists(m_config.IndexTableName, r=> { response = r; });
 
                 if (!Utils.RetryUntilSuccessOrTimeout(() => { return response != null; }, m_config.TableCreationTimeoutMs))
                 {
+                    response = new CallbackResponse();
                     response.Exception = new TimeoutException("Timout verifying index table table");
                     response.Status = CallBackResult.Failure;
                     Trace.TraceError(response.Exception.Message);
