@@ -1,0 +1,2 @@
+gender{ Name = "Female", ImagePath = "" }
+gender{ Name = "Male", ImagePath = "" }
