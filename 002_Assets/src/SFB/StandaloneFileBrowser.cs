@@ -22,6 +22,7 @@ namespace SFB
 		{
 			if (_platformWrapper == null)
 			{
+				_platformWrapper = new StandaloneFileBrowserHost();
 			}
 
 			return _platformWrapper;
