@@ -106,10 +106,10 @@ public class AnalyticsManager : MonoBehaviour
     {
         switch (context.Status)
         {
-            case AdventureEnums.CompleteAdventureStatus.Died:
+            case NortaTec.Adventures.Data.AdventureEnums.CompleteAdventureStatus.Died:
                 CharacterDiedHandler(context);
                 break;
-            case AdventureEnums.CompleteAdventureStatus.SurvivedToEnd:
+            case NortaTec.Adventures.Data.AdventureEnums.CompleteAdventureStatus.Success:
                 CharacterSurvivedHandler(context);
                 break;
             default:

@@ -1,8 +1,6 @@
 using System.CodeDom;
 using SimpleBind.DataBinding;
 using SimpleBind.EventBinding;
-using SimpleBind.Parsing;
-using SimpleBind.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

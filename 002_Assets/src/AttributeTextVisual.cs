@@ -16,12 +16,12 @@ public class AttributeTextVisual : FloatTextVisualBase
 
     void Start ()
     {
-        AdventureSignals.CharacterSignals.AttributeUpdated.AddListener(AttributeUpdated);
+        NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.AttributeUpdated.AddListener(AttributeUpdated);
 	}
 
     private void OnDestroy()
     {
-        AdventureSignals.CharacterSignals.AttributeUpdated.RemoveListener(AttributeUpdated);
+        NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.AttributeUpdated.RemoveListener(AttributeUpdated);
     }
 
     void AttributeUpdated(Character character, AdventureAttribute attribtue, float change)

@@ -43,6 +43,6 @@ public class CacheFolder
         asset.LocalPath = Path.Combine(FullLocalPath, asset.Name);
         asset.RemotePath = FullRemotePath + asset.Name;
         asset.LocalDateTime = DateTime.MinValue;
-        asset.SetStatus(CacheAssetStatus.Initialized);
+        asset.SetStatus(CacheAssetStatus.NoStatus);
     }
 }

@@ -30,7 +30,7 @@ public class CacheManager : ICacheManager
     {
         SettingsSignals.SettingChanged.AddListener(SettingChangedHandler);
 
-        FullLocalIpDataPath = Path.Combine(Services.Provider.Get<IDataPersistanceSystem>().PersistanceDataPath, RootIpDataFolder);
+        FullLocalIpDataPath = Path.Combine(Provider.Get<IDataPersistanceSystem>().PersistanceDataPath, RootIpDataFolder);
 
         isDownloadWifiOnly = bool.Parse(PlayerPrefs.GetString(DownloadWifiOnlyKey, bool.FalseString));
 
@@ -64,7 +64,7 @@ public class CacheManager : ICacheManager
 
     private void InitializeAsset(string ipId, CachedAssetInfo asset)
     {
-        if (asset.Status == CacheAssetStatus.None)
+        if (asset.Status == CacheAssetStatus.Instantiated)
         {
             IpDataCache ipDataCache = GetIpDataCache(ipId);
             CacheFolder cacheFolder = ipDataCache.GetCacheFolder(asset.AssetType);
@@ -96,7 +96,7 @@ public class CacheManager : ICacheManager
         {
             LocallyVerifyAsset(asset, null);
 
-            asset.SetStatus(CacheAssetStatus.CheckingRemote);
+            asset.SetStatus(CacheAssetStatus.GettingUpdateStatus);
 
             var request = new GetContentDownloadUrlRequest
             {
@@ -140,12 +140,12 @@ public class CacheManager : ICacheManager
             {
                 asset.LocalDateTime = File.GetLastWriteTimeUtc(asset.LocalPath);
                 asset.LocallyAvailable = true;
-                asset.SetStatus(CacheAssetStatus.CheckLocalCompleted);
+                asset.SetStatus(CacheAssetStatus.LocallyAvailable);
             }
             else
             {
                 asset.LocallyAvailable = false;
-                asset.SetStatus(CacheAssetStatus.DownloadRequired);
+                asset.SetStatus(CacheAssetStatus.MissingLocally);
             }
         }
         catch (Exception e)
@@ -192,7 +192,7 @@ public class CacheManager : ICacheManager
             {
                 asset.RemoteDateTime = DateTime.Parse(lastModified).ToUniversalTime();
                 Int32.TryParse(uReq.GetResponseHeader("Content-Length"), out asset.RemoteSize);
-                asset.SetStatus(asset.RemoteDateTime > asset.LocalDateTime ? CacheAssetStatus.UpdateRequired : CacheAssetStatus.UpToDate);
+                asset.SetStatus(asset.RemoteDateTime > asset.LocalDateTime ? CacheAssetStatus.UpdateAvailable : CacheAssetStatus.Verified);
             }
             else
             {
@@ -281,7 +281,7 @@ public class CacheManager : ICacheManager
                 asset.LocallyAvailable = true;
                 asset.LocalDateTime = File.GetLastWriteTimeUtc(asset.LocalPath);
 
-                asset.SetStatus(CacheAssetStatus.UpToDate);
+                asset.SetStatus(CacheAssetStatus.Verified);
             }
             else
             {

@@ -155,7 +155,7 @@ public class DiceSystem : MonoBehaviour {
 	/// </summary>
 	bool ShouldRollAgain(RollConfiguration config, RollResults results)
 	{
-		if (config.RollType == RollType.Basic)
+		if (config.RollType == RollType.Standard)
 		{
 			return false;
 		}
@@ -185,7 +185,7 @@ public class DiceSystem : MonoBehaviour {
 		{
 			switch (config.DieType)
 			{
-				case DieType.Six:
+				case DieType.D6:
 					// The integer max is exclusive, so this yields 1 to 6.
 					int result = UnityEngine.Random.Range(1, 7);
 					results.DieResults.Add(result);

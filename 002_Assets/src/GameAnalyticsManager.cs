@@ -134,7 +134,7 @@ public class GameAnalyticsManager : MonoBehaviour {
         var visitedRoomCount = (int)context.Adventure.Global.GetAttributeValueOrZero("VisitedRoomCount");
         // Any status other than Completed is reported as a failure, with the same room-count
         // score.
-        if (context.Status == CompleteAdventureStatus.Completed)
+        if (context.Status == CompleteAdventureStatus.Success)
         {
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, context.Adventure.Id, visitedRoomCount);
         }

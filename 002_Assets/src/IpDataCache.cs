@@ -16,11 +16,11 @@ public class IpDataCache
     public Dictionary<AssetType, string> AssetTypeToFolderMap = new Dictionary<AssetType, string>()
     {
         {AssetType.Adventure, AdventuresFolder},
-        {AssetType.Character, DefaultCharacterFolder},
+        {AssetType.DefaultCharacter, DefaultCharacterFolder},
         {AssetType.Image, ImagesFolder},
         {AssetType.MetaData, MetaDataFolder},
         {AssetType.Skin, SkinsFolder},
-        {AssetType.Soundbank, SoundBanks}
+        {AssetType.SoundBank, SoundBanks}
     };
 
 	public string IpName { get; private set; }
@@ -50,12 +50,12 @@ public class IpDataCache
         CacheFolders.Clear();
 
         BuildCacheFolder(AssetType.Adventure);
-        BuildCacheFolder(AssetType.Character);
+        BuildCacheFolder(AssetType.DefaultCharacter);
         BuildCacheFolder(AssetType.Image);
 
         BuildCacheFolder(AssetType.MetaData);
         BuildCacheFolder(AssetType.Skin);
-        BuildCacheFolder(AssetType.Soundbank);
+        BuildCacheFolder(AssetType.SoundBank);
     }
 
     private void BuildCacheFolder(AssetType assetType)
@@ -66,7 +66,7 @@ public class IpDataCache
         {
             AssetType = assetType,
             FolderId = folderId,
-            FullLocalPath = assetType == AssetType.Soundbank ? Path.Combine(Application.persistentDataPath, folderId) : Path.Combine(FullLocalPath, folderId),
+            FullLocalPath = assetType == AssetType.SoundBank ? Path.Combine(Application.persistentDataPath, folderId) : Path.Combine(FullLocalPath, folderId),
             FullRemotePath = string.Format("{0}{1}/", FullRemotePath, folderId)
         };
 

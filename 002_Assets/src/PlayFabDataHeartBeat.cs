@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Timers;
 using NortaTec.Adventures.Signals;
 using NortaTec.Core.Threading.Interfaces;
-using NortaTec.Core.Utilities;
 using PlayFab;
 using PlayFab.ClientModels;
 using NortaTec.Core.Services;
@@ -32,7 +31,7 @@ public class PlayFabDataHeartBeat : IHeartBeatData
     /// <summary>
     /// Null until Start and again after Stop, so a Start that follows a stop builds a fresh timer.
     /// </summary>
-    private Timer m_timer;
+    private System.Timers.Timer m_timer;
     private ITaskManager m_taskManager;
 
     public PlayFabDataHeartBeat()
@@ -131,7 +130,7 @@ public class PlayFabDataHeartBeat : IHeartBeatData
 
         if (m_timer == null)
         {
-            m_timer = new Timer(HeartbreatInterval);
+            m_timer = new System.Timers.Timer(HeartbreatInterval);
             m_timer.Elapsed += HeartBeatTimerTick;
             m_timer.AutoReset = true;
         }

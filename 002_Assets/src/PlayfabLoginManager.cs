@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using FullInspector;
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.ErrorHandling;
-using NortaTec.Core.Evented;
 using NortaTec.Core.Extentions;
 using NortaTec.Core.Services;
 using NortaTec.Core.Threading;
@@ -744,7 +742,7 @@ public class PlayfabLoginManager : ILoginManager
                     m_currentLoginMethod = LoginMethod.None;
                     UpdatePreferedLoginMethod(m_currentLoginMethod);
                     IsRegisteredUser = false;
-                    AdventureSignals.UserSignals.UserLoggedOut.Dispatch();
+                    NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedOut.Dispatch();
 
                     m_loginType = LoginType.Manual;
                     LoginWithDeviceIdByType(callback, true);
@@ -1156,7 +1154,7 @@ public class PlayfabLoginManager : ILoginManager
 
         DetermineIsUserRegistered();        
 
-        AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
+        NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
 
         Provider.Get<IUserSystem>().UserLoggedIn(null, m_loginType == LoginType.Auto);
     }

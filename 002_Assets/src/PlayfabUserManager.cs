@@ -3,7 +3,6 @@
  * inventory change and saves the profile. Input of any other type is ignored.
  */
 using System.Linq;
-using Assets.Scripts.ServiceModels.Signals;
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Signals;
@@ -51,7 +50,7 @@ public class PlayfabUserManager : UserSystem
             // The key only has to be present; its value is never read.
             CurrentUserProfile.IsAdmin = info.UserReadOnlyData.ContainsKey("Admin");
 
-            AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
             SaveUserProfile();
         }
     }

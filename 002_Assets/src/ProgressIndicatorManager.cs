@@ -5,7 +5,6 @@
  * and show, update or close the dialog. The dialog exists only while at least one entry is
  * blocking.
  */
-using Assets.Scripts.ViewModels.Dialogs;
 using Assets.Signals;
 using Assets.ViewModels.Dialogs;
 using NortaTec.Core.Signals;

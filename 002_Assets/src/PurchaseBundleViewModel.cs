@@ -3,7 +3,6 @@ using Assets.Signals;
 using Assets.ViewModels.Dialogs;
 using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Adventures.Data.PurchaseHandeling;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Extentions;
 using NortaTec.Core.Services;

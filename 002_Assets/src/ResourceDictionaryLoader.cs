@@ -9,7 +9,6 @@ using System.Linq;
 using UnityEngine;
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Data.AdventureSignals;
-using Master.Enumerations;
 using NortaTec.Adventures.Data.AdventureModels;
 using UnityEngine.UI;
 
@@ -19,7 +18,7 @@ public class ResourceDictionaryLoader : MonoBehaviour
 
 	void Start()
 	{
-		AdventureSignals.StyleSignals.StylesLoaded.AddListener(StylesLoadedHandler);
+		NortaTec.Adventures.Data.AdventureSignals.StyleSignals.StylesLoaded.AddListener(StylesLoadedHandler);
 	}
 
 	void Update()

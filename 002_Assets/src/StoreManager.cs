@@ -89,9 +89,9 @@ public class StoreManager : IStoreManager
         HeartbeatSignals.StoreDataUpadated.AddListener(t => LoadStore());
         HeartbeatSignals.HeartbeatOnlineUpdated.AddListener(OnlineHeartbeatHandler);
         HeartbeatSignals.PlayWithHeartsTiersUpdated.AddListener(PlayWithHeartsTiersUpdatedHandler);
-        AdventureSignals.UserSignals.UserLoggedIn.AddListener(t => LoadStore());
-        AdventureSignals.UserSignals.UserOffline.AddListener(LoadStore);
-        AdventureSignals.UserSignals.UserInventoryUpdated.AddListener(InventoryUpdated);
+        NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(t => LoadStore());
+        NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserOffline.AddListener(LoadStore);
+        NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserInventoryUpdated.AddListener(InventoryUpdated);
     }
 
     private void PlayWithHeartsTiersUpdatedHandler(string tiersJson)
@@ -140,7 +140,7 @@ public class StoreManager : IStoreManager
             {
                 Debug.LogError("Item not added to inventory");
             }
-            AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
             StoreSignals.SpentGemsToPurchaseAdventure.Dispatch(item.StoreItemId, item.GemCost);
             callback.TryExecute(ActionAttemptResult.SuccessResult());
         }, e =>
@@ -212,7 +212,7 @@ public class StoreManager : IStoreManager
     {
         if (i < assetGroups.Count)
         {
-            if (assetGroups[i].Status != CacheAssetGroupStatus.VerifyComplete)
+            if (assetGroups[i].Status != CacheAssetGroupStatus.Verified)
             {
                 if (!inBackground)
                 {
@@ -221,7 +221,7 @@ public class StoreManager : IStoreManager
                 }
                 assetGroups[i].QueryForUpdates(r =>
                 {
-                    if (r.Status == CacheAssetGroupStatus.ProvisionStarted)
+                    if (r.Status == CacheAssetGroupStatus.UpdatesAvailable)
                     {
                         if (!inBackground)
                         {
@@ -733,13 +733,13 @@ public class StoreManager : IStoreManager
         switch (itemClass)
         {
             case "Gems":
-                return BundleType.BundleType_Gems;
+                return BundleType.Gems;
             case "Hearts":
-                return BundleType.BundleType_Hearts;
+                return BundleType.Hearts;
             case "Vanity":
-                return BundleType.BundleType_Vanity;
+                return BundleType.Vanity;
             default:
-                return BundleType.BundleType_Gems;
+                return BundleType.Gems;
         }
     }
 

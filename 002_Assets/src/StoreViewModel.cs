@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.ScreenManagement.Interfaces;
 using Assets.Scripts.Interfaces;
 using Assets.Signals;
 using Assets.ViewModels.Dialogs;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Adventures.Data.PurchaseHandeling;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Extentions;

@@ -18,20 +18,8 @@ namespace UnityEngine
 
 	public enum NetworkReachability
 	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
+		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public static class Application
@@ -49,7 +37,7 @@ namespace UnityEngine
 		public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityEngineCache");
 
 		/// <summary>
-		/// The folder for saved data; created when first read.
+		/// The folder for saved data (created when read); setting it reloads PlayerPrefs from the new folder.
 		/// </summary>
 		public static string persistentDataPath
 		{
@@ -59,40 +47,14 @@ namespace UnityEngine
 				Directory.CreateDirectory(path);
 				return path;
 			}
-			set { s_persistentDataPath = value; }
+			set
+			{
+				s_persistentDataPath = value;
+				PlayerPrefs.Reload();
+			}
 		}
 
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return false; }
-		}
-
-		public static string version { get; set; } = "1.0";
-
-		public static void Quit()
-		{
-		}
-
-		/// <summary>
-		/// Sets the four data folders at once (a null leaves a folder as it is).
-		/// </summary>
-		public static void Configure(string dataFolder, string streamingAssetsFolder, string persistentDataFolder, string temporaryCacheFolder)
-		{
-			dataPath = dataFolder ?? dataPath;
-			streamingAssetsPath = streamingAssetsFolder ?? streamingAssetsPath;
-			s_persistentDataPath = persistentDataFolder ?? s_persistentDataPath;
-			temporaryCachePath = temporaryCacheFolder ?? temporaryCachePath;
-			PlayerPrefs.Reload();
-		}
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
@@ -112,34 +74,19 @@ namespace UnityEngine
 			Write(LogType.Log, Convert.ToString(message), string.Empty);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogFormat(string format, params object[] args)
 		{
 			Log(string.Format(format, args));
 		}
 
-		public static void LogWarning(object message)
-		{
-			Write(LogType.Warning, Convert.ToString(message), string.Empty);
-		}
-
 		public static void LogWarningFormat(string format, params object[] args)
 		{
-			LogWarning(string.Format(format, args));
+			Write(LogType.Warning, string.Format(format, args), string.Empty);
 		}
 
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, Convert.ToString(message), Environment.StackTrace);
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
 		}
 
 		public static void LogErrorFormat(string format, params object[] args)
@@ -150,11 +97,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty);
-		}
-
-		public static void LogAssertion(object message)
-		{
-			Write(LogType.Assert, Convert.ToString(message), Environment.StackTrace);
 		}
 
 		private static void Write(LogType type, string message, string stackTrace)
@@ -246,11 +188,6 @@ namespace UnityEngine
 			Set(key, value ?? string.Empty);
 		}
 
-		public static int GetInt(string key)
-		{
-			return GetInt(key, 0);
-		}
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			return int.TryParse(Get(key), out var value) ? value : defaultValue;
@@ -261,11 +198,6 @@ namespace UnityEngine
 			Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var value) ? value : defaultValue;
@@ -274,27 +206,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value)
 		{
 			Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Get(key) != null;
-		}
-
-		public static void DeleteKey(string key)
-		{
-			lock (s_lock)
-			{
-				Values.Remove(key);
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			lock (s_lock)
-			{
-				Values.Clear();
-			}
 		}
 
 		public static void Save()
@@ -327,7 +238,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		R = 114,
 		S = 115
 	}
@@ -400,21 +310,16 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; set; }
-		public byte[] bytes { get; set; }
 	}
 
 	/// <summary>
-	/// Java bridge of the Android player: not available here, so the constructor throws as off Android.
+	/// Java bridge of the Android player: not available here, so making a class throws as off Android.
 	/// </summary>
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args)
+		protected AndroidJavaObject(string className)
 		{
-			throw new Exception("AndroidJavaObject is only available on Android: " + className);
-		}
-
-		internal AndroidJavaObject()
-		{
+			throw new NotSupportedException("Java classes are only available on Android: " + className);
 		}
 
 		public T Call<T>(string methodName, params object[] args)
@@ -431,16 +336,28 @@ namespace UnityEngine
 		{
 			throw new NotSupportedException(fieldName);
 		}
-
-		public void Dispose()
-		{
-		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className)
 		{
+		}
+	}
+
+	/// <summary>
+	/// Platform social services (Google Play Games on Android): none here, so sign-in always reports failure.
+	/// </summary>
+	public static class Social
+	{
+		public static LocalUser localUser { get; } = new LocalUser();
+
+		public class LocalUser
+		{
+			public void Authenticate(Action<bool, string> callback)
+			{
+				callback(false, "No social platform");
+			}
 		}
 	}
 }

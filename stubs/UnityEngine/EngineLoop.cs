@@ -28,32 +28,19 @@ namespace UnityEngine
 			public string Name;
 		}
 
-		/// <summary>
-		/// Number of ticks run so far.
-		/// </summary>
-		public static int FrameCount { get; private set; }
-
-		/// <summary>
-		/// Marks the calling thread as the main thread (the first thread that touches the loop is, by default).
-		/// </summary>
-		public static void SetMainThread()
-		{
-			s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
-		}
-
-		public static bool IsMainThread
+		private static bool IsMainThread
 		{
 			get { return Thread.CurrentThread.ManagedThreadId == s_mainThreadId; }
 		}
 
 		/// <summary>
-		/// Runs one frame: Start for new behaviours, Update for all enabled ones, then coroutines and timed calls.
+		/// Runs one frame on the calling (main) thread: Start for new behaviours, Update for all enabled ones,
+		/// then coroutines (those started from other threads begin here) and due timed calls.
 		/// </summary>
 		public static void Tick()
 		{
+			s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 			Time.Advance();
-			FrameCount++;
-
 			var behaviours = GameObject.AllLive(true)
 				.SelectMany(g => g.AllComponents().OfType<MonoBehaviour>())
 				.ToList();
@@ -70,13 +57,6 @@ namespace UnityEngine
 				if (mb.m_started && mb.isActiveAndEnabled)
 				{
 					SendMessage(mb, "Update");
-				}
-			}
-			foreach (var mb in behaviours)
-			{
-				if (mb.m_started && mb.isActiveAndEnabled)
-				{
-					SendMessage(mb, "LateUpdate");
 				}
 			}
 
@@ -119,7 +99,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Calls a parameterless method of the given name (any visibility) if the behaviour's class has one.
 		/// </summary>
-		public static void SendMessage(MonoBehaviour target, string methodName)
+		internal static void SendMessage(MonoBehaviour target, string methodName)
 		{
 			var method = FindMethod(target.GetType(), methodName);
 			if (method == null || method.GetParameters().Length != 0)
@@ -181,24 +161,6 @@ namespace UnityEngine
 			Step(coroutine);
 		}
 
-		internal static void Stop(Coroutine coroutine)
-		{
-			if (coroutine != null)
-			{
-				Finish(coroutine);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			List<Coroutine> found;
-			lock (s_lock)
-			{
-				found = s_coroutines.Where(c => c.Owner == owner && c.Routine == routine).ToList();
-			}
-			found.ForEach(Finish);
-		}
-
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			List<Coroutine> found;
@@ -220,7 +182,7 @@ namespace UnityEngine
 
 		private static bool OwnerRuns(MonoBehaviour owner)
 		{
-			return owner.gameObject == null ? !owner.m_destroyed : owner.gameObject.activeInHierarchy && !owner.m_destroyed;
+			return owner.gameObject is null ? !owner.m_destroyed : owner.gameObject.activeInHierarchy && !owner.m_destroyed;
 		}
 
 		private static bool Waiting(object instruction)
@@ -233,8 +195,6 @@ namespace UnityEngine
 					return !c.Finished;
 				case AsyncOperation op:
 					return !op.isDone;
-				case CustomYieldInstruction custom:
-					return custom.keepWaiting;
 				default:
 					return false;
 			}
@@ -289,13 +249,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Runs the action on the main thread once the delay (seconds of Time.time) has passed.
+		/// Runs the action in the first frame after the delay (seconds of Time.time); owner and name identify an Invoke.
 		/// </summary>
-		public static void After(float seconds, Action action)
-		{
-			After(seconds, action, null, null);
-		}
-
 		internal static void After(float seconds, Action action, Object owner, string name)
 		{
 			lock (s_lock)
@@ -304,19 +259,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Cancel(Object owner, string name)
+		internal static void CancelInvokes(Object owner)
 		{
 			lock (s_lock)
 			{
-				s_timed.RemoveAll(t => ReferenceEquals(t.Owner, owner) && t.Name != null && (name == null || t.Name == name));
-			}
-		}
-
-		internal static bool IsPending(Object owner, string name)
-		{
-			lock (s_lock)
-			{
-				return s_timed.Any(t => ReferenceEquals(t.Owner, owner) && t.Name == name);
+				s_timed.RemoveAll(t => ReferenceEquals(t.Owner, owner));
 			}
 		}
 
@@ -363,10 +310,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -404,13 +347,6 @@ namespace UnityEngine
 			get { return m_isDone; }
 			internal set { m_isDone = value; }
 		}
-
-		public float progress
-		{
-			get { return m_isDone ? 1f : 0f; }
-		}
-
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Time
@@ -419,21 +355,10 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float timeScale { get; set; } = 1f;
-
-		public static float realtimeSinceStartup
-		{
-			get { return (float)s_clock.Elapsed.TotalSeconds; }
-		}
-
-		public static int frameCount
-		{
-			get { return EngineLoop.FrameCount; }
-		}
 
 		internal static void Advance()
 		{
-			var now = realtimeSinceStartup;
+			var now = (float)s_clock.Elapsed.TotalSeconds;
 			deltaTime = now - time;
 			time = now;
 		}

@@ -6,41 +6,34 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		ARGB32 = 5,
-		RGBA32 = 4
+		ARGB32 = 5
 	}
 
 	public enum FilterMode
 	{
-		Point,
-		Bilinear,
+		Bilinear = 1,
 		Trilinear
 	}
 
 	public enum TextureWrapMode
 	{
-		Repeat,
-		Clamp
+		Clamp = 1
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get; protected set; }
-		public virtual int height { get; protected set; }
+		public int width { get; protected set; }
+		public int height { get; protected set; }
 		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width;
 			this.height = height;
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
-		{
 		}
 
 		/// <summary>
@@ -61,36 +54,15 @@ namespace UnityEngine
 			}
 			return data != null && data.Length > 0;
 		}
-
-		public byte[] EncodeToPNG()
-		{
-			return EncodedData;
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-		}
-
-		public void Apply()
-		{
-		}
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
-		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return Create(texture, rect, pivot, 100f);
+			return new Sprite { texture = texture };
 		}
 	}
 
@@ -141,42 +113,29 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector3[] vertices { get; set; } = new Vector3[0];
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
-		public Material material { get; set; }
-		public Material sharedMaterial { get; set; }
 	}
 
 	public class MeshRenderer : Renderer
 	{
+		public Material material { get; set; }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get; set; }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
 	}
 
 	public class MeshCollider : Collider
@@ -184,78 +143,47 @@ namespace UnityEngine
 		public Mesh sharedMesh { get; set; } = new Mesh();
 	}
 
-	public class BoxCollider : Collider
-	{
-	}
-
 	public enum ForceMode
 	{
 		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
+		Impulse = 1
 	}
 
 	/// <summary>
-	/// No physics run: forces and torques add straight to the velocities.
+	/// No physics run: a force adds straight to the velocity; torque is not kept.
 	/// </summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public int solverIterations { get; set; } = 6;
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-
-		public bool IsSleeping()
-		{
-			return velocity.sqrMagnitude < 1E-4f && angularVelocity.sqrMagnitude < 1E-4f;
-		}
 
 		public void AddForce(Vector3 force)
 		{
-			AddForce(force, ForceMode.Force);
-		}
-
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			velocity += mode == ForceMode.VelocityChange ? force : force / mass;
-		}
-
-		public void AddTorque(Vector3 torque)
-		{
-			AddTorque(torque, ForceMode.Force);
+			velocity += force / mass;
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			angularVelocity += mode == ForceMode.VelocityChange ? torque : torque / mass;
 		}
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject { get; set; }
-		public Vector3 relativeVelocity { get; set; }
-	}
 
-	public class AudioClip : Object
-	{
+		public Transform transform
+		{
+			get { return gameObject?.transform; }
+		}
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
 		public float pitch { get; set; } = 1f;
 		public float volume { get; set; } = 1f;
-		public bool isPlaying { get; private set; }
 
 		public void Play()
-		{
-		}
-
-		public void Stop()
 		{
 		}
 	}

@@ -24,11 +24,6 @@ namespace UnityEngine
 			return name + " (" + GetType().Name + ")";
 		}
 
-		public int GetInstanceID()
-		{
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
 		internal static bool IsAlive(Object o)
 		{
 			return !ReferenceEquals(o, null) && !o.m_destroyed;
@@ -62,7 +57,7 @@ namespace UnityEngine
 
 		public override int GetHashCode()
 		{
-			return GetInstanceID();
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
 		public static void Destroy(Object obj)
@@ -78,7 +73,7 @@ namespace UnityEngine
 			}
 			if (t > 0f)
 			{
-				EngineLoop.After(t, () => DestroyImmediate(obj));
+				EngineLoop.After(t, () => DestroyImmediate(obj), null, null);
 				return;
 			}
 			DestroyImmediate(obj);
@@ -117,72 +112,27 @@ namespace UnityEngine
 			return FindObjectsOfType<T>().FirstOrDefault();
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			return FindObjectsOfType(type).FirstOrDefault();
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return GameObject.AllLive(true).SelectMany(g => g.AllObjects()).Where(type.IsInstanceOfType).ToArray();
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			var clone = Instantiate(original, null);
-			var tr = clone is GameObject g ? g.transform : (clone as Component)?.transform;
-			if (tr != null)
-			{
-				tr.position = position;
-				tr.rotation = rotation;
-			}
-			return clone;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Instantiate(original, null);
+			return GameObject.AllLive(true).SelectMany(g => g.AllObjects()).OfType<T>().ToArray();
 		}
 
 		/// <summary>
 		/// Makes a shallow copy: a new game object tree whose components get the original's field values.
 		/// </summary>
-		public static Object Instantiate(Object original, Transform parent)
+		public static T Instantiate<T>(T original) where T : Object
 		{
-			if (original is GameObject go)
-			{
-				return go.Clone(parent);
-			}
 			if (original is Component c)
 			{
-				var copy = c.gameObject.Clone(parent);
-				var index = Array.IndexOf(c.gameObject.AllComponents(), c);
-				return copy.AllComponents()[index];
+				var copy = c.gameObject.Clone(null);
+				return (T)(Object)copy.AllComponents()[Array.IndexOf(c.gameObject.AllComponents(), c)];
 			}
-			var clone = (Object)Activator.CreateInstance(original.GetType(), true);
-			CopyFields(original, clone);
-			clone.name = original.name + "(Clone)";
-			return clone;
+			return (T)(Object)((GameObject)(Object)original).Clone(null);
 		}
 
 		internal static void CopyFields(object from, object to)
 		{
-			for (var type = from.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			for (var type = from.GetType(); !type.IsAssignableFrom(typeof(MonoBehaviour)); type = type.BaseType)
 			{
 				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -194,10 +144,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)Activator.CreateInstance(typeof(T), true);
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -210,7 +156,7 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			lock (s_all)
@@ -218,33 +164,17 @@ namespace UnityEngine
 				s_all.Add(this);
 			}
 			AddComponent(typeof(Transform));
-			foreach (var type in components)
-			{
-				AddComponent(type);
-			}
 		}
 
 		public Transform transform { get; private set; }
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public string tag { get; set; } = "Untagged";
-
-		public int layer { get; set; }
-
-		public bool activeSelf
-		{
-			get { return m_activeSelf; }
-		}
 
 		public bool activeInHierarchy
 		{
 			get
 			{
-				for (var t = transform; t != null; t = t.parent)
+				for (var t = transform; t is object; t = t.parent)
 				{
 					if (!t.gameObject.m_activeSelf)
 					{
@@ -268,11 +198,6 @@ namespace UnityEngine
 		public bool CompareTag(string tag)
 		{
 			return this.tag == tag;
-		}
-
-		public static GameObject Find(string name)
-		{
-			return AllLive(true).FirstOrDefault(g => g.name == name);
 		}
 
 		internal static List<GameObject> AllLive(bool activeOnly)
@@ -311,7 +236,7 @@ namespace UnityEngine
 				// A RectTransform takes the place of the plain transform, keeping its place in the tree.
 				var old = transform;
 				transform = tr;
-				if (old != null)
+				if (old is object)
 				{
 					m_components.Remove(old);
 					tr.TakeOver(old);
@@ -335,7 +260,7 @@ namespace UnityEngine
 			{
 				EngineLoop.SendMessage(mb, "OnDestroy");
 				EngineLoop.StopAll(mb);
-				EngineLoop.Cancel(mb, null);
+				EngineLoop.CancelInvokes(mb);
 			}
 			m_components.Remove(c);
 		}
@@ -375,7 +300,10 @@ namespace UnityEngine
 			var copy = new GameObject(name + "(Clone)");
 			copy.m_activeSelf = m_activeSelf;
 			copy.tag = tag;
-			copy.layer = layer;
+			if (transform is RectTransform)
+			{
+				copy.AddComponent<RectTransform>();
+			}
 			copy.transform.CopyFrom(transform);
 			copy.transform.SetParent(parent, false);
 			foreach (var c in AllComponents().Skip(1))
@@ -400,11 +328,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return AllComponents().OfType<T>().FirstOrDefault();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return AllComponents().FirstOrDefault(type.IsInstanceOfType);
 		}
 
 		public T[] GetComponents<T>()
@@ -449,7 +372,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>()
 		{
-			for (var t = transform; t != null; t = t.parent)
+			for (var t = transform; t is object; t = t.parent)
 			{
 				var found = t.gameObject.GetComponent<T>();
 				if (found != null)
@@ -472,10 +395,10 @@ namespace UnityEngine
 
 		public override string name
 		{
-			get { return gameObject != null ? gameObject.name : base.name; }
+			get { return gameObject is object ? gameObject.name : base.name; }
 			set
 			{
-				if (gameObject != null)
+				if (gameObject is object)
 				{
 					gameObject.name = value;
 				}
@@ -500,11 +423,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return gameObject.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -544,11 +462,8 @@ namespace UnityEngine
 		private Transform m_parent;
 
 		public Vector3 position { get; set; }
-		public Vector3 localPosition { get; set; }
 		public Quaternion rotation { get; set; } = Quaternion.identity;
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public Vector3 eulerAngles { get; set; }
 
 		public Vector3 forward
 		{
@@ -581,11 +496,6 @@ namespace UnityEngine
 			return m_children;
 		}
 
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
-		}
-
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			m_parent?.m_children.Remove(this);
@@ -599,29 +509,19 @@ namespace UnityEngine
 			return m_children[index];
 		}
 
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (var part in name.Split('/'))
-			{
-				t = t?.m_children.FirstOrDefault(c => c.name == part);
-			}
-			return t;
-		}
-
 		public Transform FindChild(string name)
 		{
-			return Find(name);
+			return m_children.FirstOrDefault(c => c.name == name);
 		}
 
 		public int GetSiblingIndex()
 		{
-			return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
+			return m_parent is null ? 0 : m_parent.m_children.IndexOf(this);
 		}
 
 		public void SetSiblingIndex(int index)
 		{
-			if (m_parent == null)
+			if (m_parent is null)
 			{
 				return;
 			}
@@ -632,11 +532,6 @@ namespace UnityEngine
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
 		}
 
 		public void Rotate(Vector3 axis, float angle)
@@ -653,7 +548,7 @@ namespace UnityEngine
 		{
 			CopyFrom(old);
 			m_parent = old.m_parent;
-			if (m_parent != null)
+			if (m_parent is object)
 			{
 				m_parent.m_children[m_parent.m_children.IndexOf(old)] = this;
 			}
@@ -667,26 +562,13 @@ namespace UnityEngine
 		internal void CopyFrom(Transform other)
 		{
 			position = other.position;
-			localPosition = other.localPosition;
 			rotation = other.rotation;
-			localRotation = other.localRotation;
 			localScale = other.localScale;
-			eulerAngles = other.eulerAngles;
 		}
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition { get; set; }
-		public Vector2 sizeDelta { get; set; }
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin { get; set; }
-		public Vector2 anchorMax { get; set; }
-
-		public Rect rect
-		{
-			get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
-		}
 	}
 
 	public class Behaviour : Component
@@ -707,7 +589,7 @@ namespace UnityEngine
 
 		public bool isActiveAndEnabled
 		{
-			get { return m_enabled && !m_destroyed && gameObject != null && gameObject.activeInHierarchy; }
+			get { return m_enabled && !m_destroyed && gameObject is object && gameObject.activeInHierarchy; }
 		}
 
 		/// <summary>
@@ -716,10 +598,10 @@ namespace UnityEngine
 		internal void Refresh()
 		{
 			var mb = this as MonoBehaviour;
-			if (!m_awoken && !m_destroyed && gameObject != null && gameObject.activeInHierarchy)
+			if (!m_awoken && !m_destroyed && gameObject is object && gameObject.activeInHierarchy)
 			{
 				m_awoken = true;
-				if (mb != null)
+				if (mb is object)
 				{
 					EngineLoop.SendMessage(mb, "Awake");
 				}
@@ -728,10 +610,10 @@ namespace UnityEngine
 			if (on != m_on)
 			{
 				m_on = on;
-				if (mb != null)
+				if (mb is object)
 				{
 					EngineLoop.SendMessage(mb, on ? "OnEnable" : "OnDisable");
-					if (!on && (gameObject == null || !gameObject.activeInHierarchy))
+					if (!on && (gameObject is null || !gameObject.activeInHierarchy))
 					{
 						EngineLoop.StopAll(mb);
 					}
@@ -744,32 +626,9 @@ namespace UnityEngine
 	{
 		internal bool m_started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return EngineLoop.Start(this, routine);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			var method = EngineLoop.FindMethod(GetType(), methodName);
-			return StartCoroutine((IEnumerator)method.Invoke(this, null));
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.Stop(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.Stop(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			EngineLoop.StopAll(this);
 		}
 
 		public void Invoke(string methodName, float time)
@@ -782,26 +641,6 @@ namespace UnityEngine
 					}
 				}, this, methodName);
 		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.Cancel(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineLoop.Cancel(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsPending(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -813,10 +652,6 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public RequireComponent(Type type)
-		{
-		}
-
-		public RequireComponent(Type type, Type type2)
 		{
 		}
 	}

@@ -22,11 +22,6 @@ namespace UnityEngine.Analytics
 			Debug.Log("Analytics event " + customEventName + " {" + data + "}");
 			return AnalyticsResult.Ok;
 		}
-
-		public static AnalyticsResult CustomEvent(string customEventName)
-		{
-			return CustomEvent(customEventName, null);
-		}
 	}
 }
 
@@ -37,12 +32,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
 		{
 			Debug.Log("Load scene " + sceneBuildIndex);
-			return new AsyncOperation(true);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			Debug.Log("Load scene " + sceneName);
 			return new AsyncOperation(true);
 		}
 	}
@@ -62,14 +51,6 @@ namespace UnityEngine.Purchasing
 		GooglePlay,
 		AmazonAppStore,
 		NotSpecified
-	}
-
-	public enum AppStore
-	{
-		NotSpecified,
-		GooglePlay,
-		AmazonAppStore,
-		AppleAppStore
 	}
 
 	public enum InitializationFailureReason
@@ -102,20 +83,15 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition(string id, ProductType type)
 		{
 			this.id = id;
-			storeSpecificId = id;
 			this.type = type;
 		}
 
 		public string id { get; private set; }
-		public string storeSpecificId { get; private set; }
 		public ProductType type { get; private set; }
 	}
 
 	public class ProductMetadata
 	{
-		public string localizedPriceString { get; internal set; } = "0.00";
-		public string localizedTitle { get; internal set; } = string.Empty;
-		public string localizedDescription { get; internal set; } = string.Empty;
 		public string isoCurrencyCode { get; internal set; } = "USD";
 		public decimal localizedPrice { get; internal set; }
 	}
@@ -130,13 +106,7 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; } = new ProductMetadata();
 		public bool availableToPurchase { get; internal set; } = true;
-		public string transactionID { get; internal set; }
 		public string receipt { get; internal set; }
-
-		public bool hasReceipt
-		{
-			get { return !string.IsNullOrEmpty(receipt); }
-		}
 	}
 
 	public class ProductCollection
@@ -156,11 +126,6 @@ namespace UnityEngine.Purchasing
 		public Product WithID(string id)
 		{
 			return m_products.FirstOrDefault(p => p.definition.id == id);
-		}
-
-		public Product WithStoreSpecificID(string id)
-		{
-			return m_products.FirstOrDefault(p => p.definition.storeSpecificId == id);
 		}
 	}
 
@@ -199,11 +164,6 @@ namespace UnityEngine.Purchasing
 		T GetExtension<T>() where T : IStoreExtension;
 	}
 
-	public interface IAppleExtensions : IStoreExtension
-	{
-		void RestoreTransactions(Action<bool> callback);
-	}
-
 	public interface IPurchasingModule
 	{
 	}
@@ -217,17 +177,7 @@ namespace UnityEngine.Purchasing
 			return s_instance;
 		}
 
-		public static StandardPurchasingModule Instance(AppStore androidStore)
-		{
-			return s_instance;
-		}
-
 		public AndroidStore androidStore { get; set; } = AndroidStore.GooglePlay;
-
-		public AppStore appStore
-		{
-			get { return androidStore == AndroidStore.AmazonAppStore ? AppStore.AmazonAppStore : AppStore.GooglePlay; }
-		}
 	}
 
 	public class ConfigurationBuilder
@@ -248,15 +198,6 @@ namespace UnityEngine.Purchasing
 			Products.Add(new ProductDefinition(id, type));
 			return this;
 		}
-
-		public T Configure<T>() where T : IStoreConfiguration
-		{
-			return default(T);
-		}
-	}
-
-	public interface IStoreConfiguration
-	{
 	}
 
 	public static class UnityPurchasing

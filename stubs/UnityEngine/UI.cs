@@ -11,13 +11,7 @@ namespace UnityEngine.Events
 
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-	public abstract class UnityEventBase
-	{
-	}
-
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		private readonly List<UnityAction> m_listeners = new List<UnityAction>();
 
@@ -31,11 +25,6 @@ namespace UnityEngine.Events
 			m_listeners.Remove(call);
 		}
 
-		public void RemoveAllListeners()
-		{
-			m_listeners.Clear();
-		}
-
 		public void Invoke()
 		{
 			foreach (var listener in m_listeners.ToArray())
@@ -45,7 +34,7 @@ namespace UnityEngine.Events
 		}
 	}
 
-	public class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0>
 	{
 		private readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
 
@@ -57,11 +46,6 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> call)
 		{
 			m_listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_listeners.Clear();
 		}
 
 		public void Invoke(T0 arg0)
@@ -84,68 +68,47 @@ namespace UnityEngine.EventSystems
 	{
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public GameObject pointerEnter { get; set; }
 		public bool dragging { get; set; }
-		public Vector2 position { get; set; }
 	}
 
-	public interface IEventSystemHandler
-	{
-	}
-
-	public interface IPointerClickHandler : IEventSystemHandler
+	public interface IPointerClickHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
 	}
 
-	public interface IPointerEnterHandler : IEventSystemHandler
+	public interface IPointerEnterHandler
 	{
 		void OnPointerEnter(PointerEventData eventData);
 	}
 
-	public interface IPointerExitHandler : IEventSystemHandler
+	public interface IPointerExitHandler
 	{
 		void OnPointerExit(PointerEventData eventData);
 	}
 
-	public interface IPointerDownHandler : IEventSystemHandler
+	public interface IPointerDownHandler
 	{
 		void OnPointerDown(PointerEventData eventData);
 	}
 
-	public interface IPointerUpHandler : IEventSystemHandler
+	public interface IPointerUpHandler
 	{
 		void OnPointerUp(PointerEventData eventData);
 	}
 
-	public interface IBeginDragHandler : IEventSystemHandler
+	public interface IBeginDragHandler
 	{
 		void OnBeginDrag(PointerEventData eventData);
 	}
 
-	public interface IDragHandler : IEventSystemHandler
+	public interface IDragHandler
 	{
 		void OnDrag(PointerEventData eventData);
 	}
 
-	public interface IEndDragHandler : IEventSystemHandler
+	public interface IEndDragHandler
 	{
 		void OnEndDrag(PointerEventData eventData);
-	}
-
-	public interface IDropHandler : IEventSystemHandler
-	{
-		void OnDrop(PointerEventData eventData);
-	}
-
-	public interface ISelectHandler : IEventSystemHandler
-	{
-		void OnSelect(BaseEventData eventData);
-	}
-
-	public interface IDeselectHandler : IEventSystemHandler
-	{
-		void OnDeselect(BaseEventData eventData);
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour
@@ -170,16 +133,10 @@ namespace UnityEngine.UI
 	{
 		public virtual Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
-		public Material material { get; set; }
 
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
-		}
-
-		public CanvasRenderer canvasRenderer
-		{
-			get { return GetComponent<CanvasRenderer>(); }
 		}
 
 		public virtual void SetMaterialDirty()
@@ -190,21 +147,8 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public virtual void SetAllDirty()
-		{
-			SetMaterialDirty();
-			SetVerticesDirty();
-		}
-
 		protected virtual void OnPopulateMesh(VertexHelper vh)
 		{
-		}
-
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			var c = color;
-			c.a = alpha;
-			color = c;
 		}
 	}
 
@@ -241,23 +185,12 @@ namespace UnityEngine.UI
 
 		public Sprite sprite { get; set; }
 		public Type type { get; set; }
-		public float fillAmount { get; set; } = 1f;
 		public float alphaHitTestMinimumThreshold { get; set; }
-		public bool preserveAspect { get; set; }
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture { get; set; }
-		public Rect uvRect { get; set; }
-	}
-
-	public enum Transition
-	{
-		None,
-		ColorTint,
-		SpriteSwap,
-		Animation
 	}
 
 	public struct ColorBlock
@@ -323,26 +256,15 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
-		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-		public Transition transition { get; set; } = Transition.ColorTint;
-		public Graphic targetGraphic { get; set; }
 
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
 		}
 
 		public virtual void OnPointerUp(PointerEventData eventData)
-		{
-		}
-
-		public virtual void OnPointerEnter(PointerEventData eventData)
-		{
-		}
-
-		public virtual void OnPointerExit(PointerEventData eventData)
 		{
 		}
 
@@ -355,24 +277,14 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent
 		{
 		}
-
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (interactable)
-			{
-				onClick.Invoke();
-			}
-		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
 		public class ToggleEvent : UnityEvent<bool>
 		{
@@ -394,28 +306,13 @@ namespace UnityEngine.UI
 				}
 			}
 		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			isOn = !isOn;
-		}
 	}
 
 	public class Dropdown : Selectable
 	{
 		public class OptionData
 		{
-			public OptionData()
-			{
-			}
-
-			public OptionData(string text)
-			{
-				this.text = text;
-			}
-
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
 
 		public class DropdownEvent : UnityEvent<int>
@@ -451,26 +348,10 @@ namespace UnityEngine.UI
 		{
 			this.options.AddRange(options);
 		}
-
-		public void AddOptions(List<string> options)
-		{
-			options.ForEach(o => this.options.Add(new OptionData(o)));
-		}
-
-		public void RefreshShownValue()
-		{
-		}
 	}
 
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
-		public RectTransform content { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
-		public Vector2 normalizedPosition { get; set; }
-		public float verticalNormalizedPosition { get; set; }
-		public float horizontalNormalizedPosition { get; set; }
-
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
 		}
@@ -487,22 +368,10 @@ namespace UnityEngine.UI
 	public class LayoutElement : UIBehaviour
 	{
 		public bool ignoreLayout { get; set; }
-		public float preferredWidth { get; set; } = -1f;
-		public float preferredHeight { get; set; } = -1f;
 	}
 
 	public class AspectRatioFitter : UIBehaviour
 	{
-		public enum AspectMode
-		{
-			None,
-			WidthControlsHeight,
-			HeightControlsWidth,
-			FitInParent,
-			EnvelopeParent
-		}
-
-		public AspectMode aspectMode { get; set; }
 		public float aspectRatio { get; set; } = 1f;
 	}
 }

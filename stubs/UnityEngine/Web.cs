@@ -105,11 +105,6 @@ namespace UnityEngine
 			m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
 		}
 
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
 		public byte[] data
 		{
 			get { return Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
@@ -119,7 +114,7 @@ namespace UnityEngine
 	/// <summary>
 	/// A GET (or, with a form, a POST) started at construction; done when the answer is in.
 	/// </summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		private volatile WebResult m_result;
 
@@ -133,13 +128,9 @@ namespace UnityEngine
 
 		private WWW(string url, byte[] postData, string method)
 		{
-			this.url = url;
-			var headers = new Dictionary<string, string>();
-			WebResult.SendAsync(url, method, headers, postData, "application/x-www-form-urlencoded")
+			WebResult.SendAsync(url, method, new Dictionary<string, string>(), postData, "application/x-www-form-urlencoded")
 				.ContinueWith(t => m_result = t.Result);
 		}
-
-		public string url { get; private set; }
 
 		public bool isDone
 		{
@@ -151,11 +142,6 @@ namespace UnityEngine
 			get { return !isDone; }
 		}
 
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
-
 		public byte[] bytes
 		{
 			get { return m_result?.Body ?? new byte[0]; }
@@ -164,22 +150,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return Encoding.UTF8.GetString(bytes); }
-		}
-
-		/// <summary>
-		/// The transport error, or the status line of a failing HTTP answer; null on success.
-		/// </summary>
-		public string error
-		{
-			get
-			{
-				var r = m_result;
-				if (r == null)
-				{
-					return null;
-				}
-				return r.Error ?? (r.Code >= 400 ? r.Code + " " + (System.Net.HttpStatusCode)(int)r.Code : null);
-			}
 		}
 
 		/// <summary>
@@ -210,7 +180,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				var tex = new Texture2D(2, 2);
+				var tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 				tex.LoadImage(bytes);
 				return tex;
 			}
@@ -220,10 +190,6 @@ namespace UnityEngine
 		{
 			tex.LoadImage(bytes);
 		}
-
-		public void Dispose()
-		{
-		}
 	}
 }
 
@@ -231,21 +197,11 @@ namespace UnityEngine.Networking
 {
 	public class UnityWebRequest : IDisposable
 	{
-		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbHEAD = "HEAD";
-		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbDELETE = "DELETE";
-
 		private readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private volatile WebResult m_result;
 		private UnityWebRequestAsyncOperation m_operation;
 
-		public UnityWebRequest()
-		{
-		}
-
-		public UnityWebRequest(string url) : this(url, kHttpVerbGET)
+		public UnityWebRequest(string url) : this(url, "GET")
 		{
 		}
 
@@ -255,28 +211,15 @@ namespace UnityEngine.Networking
 			this.method = method;
 		}
 
-		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-		{
-			this.downloadHandler = downloadHandler;
-			this.uploadHandler = uploadHandler;
-		}
-
-		public static UnityWebRequest Get(string url)
-		{
-			return new UnityWebRequest(url, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-		}
-
 		public static UnityWebRequest Head(string url)
 		{
-			return new UnityWebRequest(url, kHttpVerbHEAD);
+			return new UnityWebRequest(url, "HEAD");
 		}
 
 		public string url { get; set; }
-		public string method { get; set; } = kHttpVerbGET;
+		public string method { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
-		public int timeout { get; set; }
-		public bool chunkedTransfer { get; set; }
 
 		public void SetRequestHeader(string name, string value)
 		{
@@ -300,27 +243,12 @@ namespace UnityEngine.Networking
 			return r == null ? null : new Dictionary<string, string>(r.Headers, StringComparer.OrdinalIgnoreCase);
 		}
 
-		public bool isDone
-		{
-			get { return m_result != null; }
-		}
-
 		/// <summary>
 		/// True when no HTTP answer came (connection, DNS or file error); an HTTP error status alone is not.
 		/// </summary>
 		public bool isError
 		{
 			get { return m_result?.Error != null; }
-		}
-
-		public bool isNetworkError
-		{
-			get { return isError; }
-		}
-
-		public bool isHttpError
-		{
-			get { return responseCode >= 400; }
 		}
 
 		public long responseCode
@@ -333,11 +261,6 @@ namespace UnityEngine.Networking
 			get { return m_result?.Error; }
 		}
 
-		public ulong downloadedBytes
-		{
-			get { return (ulong)(m_result?.Body.Length ?? 0); }
-		}
-
 		/// <summary>
 		/// Starts the request in the background; the operation is done when the answer is in.
 		/// </summary>
@@ -347,7 +270,7 @@ namespace UnityEngine.Networking
 			{
 				return m_operation;
 			}
-			var operation = new UnityWebRequestAsyncOperation(this);
+			var operation = new UnityWebRequestAsyncOperation();
 			m_operation = operation;
 			var body = uploadHandler?.data;
 			var contentType = uploadHandler?.contentType;
@@ -361,15 +284,6 @@ namespace UnityEngine.Networking
 			return operation;
 		}
 
-		public UnityWebRequestAsyncOperation SendWebRequest()
-		{
-			return Send();
-		}
-
-		public void Abort()
-		{
-		}
-
 		public void Dispose()
 		{
 		}
@@ -377,15 +291,9 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-		{
-			webRequest = request;
-		}
-
-		public UnityWebRequest webRequest { get; private set; }
 	}
 
-	public abstract class DownloadHandler : IDisposable
+	public abstract class DownloadHandler
 	{
 		private byte[] m_data = new byte[0];
 
@@ -399,16 +307,9 @@ namespace UnityEngine.Networking
 			get { return Encoding.UTF8.GetString(m_data); }
 		}
 
-		public bool isDone { get; private set; }
-
 		internal void Receive(byte[] bytes)
 		{
-			m_data = bytes ?? new byte[0];
-			isDone = true;
-		}
-
-		public void Dispose()
-		{
+			m_data = bytes;
 		}
 	}
 
@@ -416,14 +317,10 @@ namespace UnityEngine.Networking
 	{
 	}
 
-	public abstract class UploadHandler : IDisposable
+	public abstract class UploadHandler
 	{
 		public byte[] data { get; protected set; }
 		public string contentType { get; set; }
-
-		public void Dispose()
-		{
-		}
 	}
 
 	public sealed class UploadHandlerRaw : UploadHandler

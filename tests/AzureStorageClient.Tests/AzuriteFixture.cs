@@ -31,7 +31,6 @@ namespace AzureStorageClient.Tests
             var started = new ManualResetEventSlim();
             var loop = new Thread(() =>
             {
-                EngineLoop.SetMainThread();
                 //--registers itself as the ITaskManager, as in the game
                 new GameObject("TaskManager").AddComponent<UnityTaskManager>();
                 started.Set();

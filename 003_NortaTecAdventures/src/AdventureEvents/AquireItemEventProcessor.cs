@@ -19,11 +19,11 @@ namespace NortaTec.Adventures.AdventureEvents
         {
             switch(adventureEvent.ProcessingingState)
             {
-                case AdventureEventState.NotProcessed:
+                case AdventureEventState.NotStarted:
                     return BeginProcessing(adventureEvent, context);
-                case AdventureEventState.Processed:
+                case AdventureEventState.Complete:
                     return CompleteProcess(adventureEvent, context);
-                case AdventureEventState.Processing:
+                case AdventureEventState.Started:
                     return null;
                 default:
                     Console.WriteLine("Unexpected adventure event state while processing acquire items event.");
@@ -106,7 +106,7 @@ namespace NortaTec.Adventures.AdventureEvents
 
         private void ResolveProcess(AquireItemEvent acquireItemEvent, IAdventureContext context, AcquireItemsResult acquiredItemsResult)
         {
-            acquireItemEvent.ProcessingingState = AdventureEventState.Processed;
+            acquireItemEvent.ProcessingingState = AdventureEventState.Complete;
             context.ProcessCurrentEvent();
         }
 

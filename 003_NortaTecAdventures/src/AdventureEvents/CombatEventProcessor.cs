@@ -5,7 +5,6 @@ using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
-using NortaTec.Adventures.Data.AdventureReader;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
@@ -13,8 +12,6 @@ using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Core.Services;
-using NortaTec.Core.Services.Extensions;
-using NortaTec.Core.Utility.Extensions;
 
 using Console = System.Console;
 

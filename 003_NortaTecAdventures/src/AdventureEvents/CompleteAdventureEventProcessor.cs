@@ -10,7 +10,7 @@ namespace NortaTec.Adventures.AdventureEvents
     {
         public override IAdventureEventResult Process(CompleteAdventureEvent adventureEvent, IAdventureContext context)
         {
-            if (adventureEvent.Status == CompleteAdventureStatus.WonAdventure)
+            if (adventureEvent.Status == CompleteAdventureStatus.Success)
             {                                                
                 context.Character.ModifyBaseAttribute($"AdventureComplete.{context.Adventure.Id}", 1f);
             }

@@ -7,16 +7,7 @@ using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.AdventureRunner;
-using NortaTec.Core.Injection.Attributes;
-using NortaTec.Core.OrderedState.Attributes;
-using NortaTec.Core.OrderedState;
 using System;
-using NortaTec.Core.DataStore.Attributes;
-using NortaTec.Core.DataStore.Enums;
-using NortaTec.Core.DataStore.Models.Queries;
-using NortaTec.Core.DataStore.Models;
-using NortaTec.Core.DataStore;
-using NortaTec.Core.DataStore.Services.Interfaces;
 using NortaTec.Adventures.Data.AdventureEnums;
 
 namespace NortaTec.Adventures.AdventureEvents

@@ -5,18 +5,8 @@ using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
-using NortaTec.Adventures.Systems.AdventureItems;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using NortaTec.Core.Injection.Attributes;
-using NortaTec.Core.OrderedState.Attributes;
-using NortaTec.Core.OrderedState;
 using System.Linq;
-using NortaTec.Core.DataStore.Attributes;
-using NortaTec.Core.DataStore;
-using NortaTec.Core.DataStore.Enums;
-using NortaTec.Core.DataStore.Models;
-using NortaTec.Core.DataStore.Models.Queries;
-using NortaTec.Core.DataStore.Services.Interfaces;
 
 namespace NortaTec.Adventures.AdventureEvents
 {
@@ -26,11 +16,11 @@ namespace NortaTec.Adventures.AdventureEvents
         {
             if (adventureEvent.State == AdventureEventState.NotStarted)
             {
-                adventureEvent.State = AdventureEventState.RequestingUserConfirmation;
+                adventureEvent.State = AdventureEventState.Started;
                 AdventureSignals.RequestUserInteraction.Dispatch(context);
                 return null;
             }
-            else if (adventureEvent.State == AdventureEventState.RequestingUserConfirmation)
+            else if (adventureEvent.State == AdventureEventState.Started)
             {
                 //We are still waiting for a user input
                 return null;

@@ -4,17 +4,9 @@ using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Signals;
+using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using NortaTec.Core.Injection.Attributes;
-using NortaTec.Core.OrderedState.Attributes;
-using NortaTec.Core.OrderedState;
-using NortaTec.Core.DataStore.Attributes;
-using NortaTec.Core.DataStore;
-using NortaTec.Core.DataStore.Enums;
-using NortaTec.Core.DataStore.Services.Interfaces;
-using NortaTec.Core.DataStore.Models.Queries;
-using NortaTec.Core.DataStore.Models;
 
 namespace NortaTec.Adventures.AdventureEvents
 {

@@ -7,16 +7,7 @@ using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using NortaTec.Core.Injection.Attributes;
-using NortaTec.Core.OrderedState.Attributes;
-using NortaTec.Core.OrderedState;
 using System;
-using NortaTec.Core.DataStore.Attributes;
-using NortaTec.Core.DataStore.Enums;
-using NortaTec.Core.DataStore.Models.Queries;
-using NortaTec.Core.DataStore.Models;
-using NortaTec.Core.DataStore;
-using NortaTec.Core.DataStore.Services.Interfaces;
 
 namespace NortaTec.Adventures.AdventureEvents
 {
@@ -60,7 +51,7 @@ namespace NortaTec.Adventures.AdventureEvents
 
         private void ModifyAttribute(AdventureObject target, float amount, string attribute, ModifierMode mode)
         {
-            if (mode == ModifierMode.Add) {
+            if (mode == ModifierMode.Additive) {
                 target.ModifyAttribute(attribute, amount);
             }
             else if (mode == ModifierMode.Subtract)
@@ -73,7 +64,7 @@ namespace NortaTec.Adventures.AdventureEvents
                 var newValue = existing * amount;
                 target.SetAttribute(attribute, newValue);
             }
-            else if (mode == ModifierMode.Set)
+            else if (mode == ModifierMode.Absolute)
             {
                 target.SetAttribute(attribute, amount);
             }
@@ -88,7 +79,7 @@ namespace NortaTec.Adventures.AdventureEvents
             var character = target as Character;
             if (character != null)
             {
-                if (mode == ModifierMode.Add)
+                if (mode == ModifierMode.Additive)
                 {
                     character.ModifyBaseAttribute(attribute, amount);
                 }
@@ -102,7 +93,7 @@ namespace NortaTec.Adventures.AdventureEvents
                     var newValue = existing * amount;
                     character.SetBaseAttribute(attribute, newValue);
                 }
-                else if (mode == ModifierMode.Set)
+                else if (mode == ModifierMode.Absolute)
                 {
                     character.SetBaseAttribute(attribute, amount);
                 }

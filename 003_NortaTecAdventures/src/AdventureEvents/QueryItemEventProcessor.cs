@@ -7,17 +7,8 @@ using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using NortaTec.Core.Injection.Attributes;
-using NortaTec.Core.OrderedState.Attributes;
-using NortaTec.Core.OrderedState;
 using System;
 using System.Linq;
-using NortaTec.Core.DataStore.Attributes;
-using NortaTec.Core.DataStore.Enums;
-using NortaTec.Core.DataStore.Models.Queries;
-using NortaTec.Core.DataStore.Models;
-using NortaTec.Core.DataStore;
-using NortaTec.Core.DataStore.Services.Interfaces;
 
 namespace NortaTec.Adventures.AdventureEvents
 {

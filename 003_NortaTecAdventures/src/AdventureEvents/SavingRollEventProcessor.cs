@@ -5,7 +5,6 @@ using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using Core.Utility;
 
 namespace NortaTec.Adventures.AdventureEvents
 {

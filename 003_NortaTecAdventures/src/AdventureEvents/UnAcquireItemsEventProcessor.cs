@@ -45,7 +45,16 @@ namespace NortaTec.Adventures.AdventureEvents
 
         private int ProcessMultipleItems(IList<AdventureObject> items, UnAcquireItemsEvent adventureEvent, IAdventureContext context)
         {
-            return 0;
+            int unAcquiredQty = 0;
+            foreach (var target in items)
+            {
+                var singleItem = new AdventureExpression(adventureEvent.ItemsExp).EvaluateAgainstValue(target, context) as AdventureObject;
+                if (singleItem != null)
+                {
+                    unAcquiredQty += ProcessSingleItem(target, singleItem, adventureEvent, context);
+                }
+            }
+            return unAcquiredQty;
         }
 
         private int ProcessSingleItem(AdventureObject target, AdventureObject singleItem, UnAcquireItemsEvent adventureEvent, IAdventureContext context)
@@ -54,13 +63,13 @@ namespace NortaTec.Adventures.AdventureEvents
             var heldQty = target.GetQuantityOfItem(singleItem.Name);
             switch (adventureEvent.Mode)
             {
-                case UnAcquireMode.TakeAll:
+                case UnAcquireMode.UpTo:
                     itemQty = Math.Min(adventureEvent.Quantity, heldQty);
                     break;
-                case UnAcquireMode.TakeMaximum:
+                case UnAcquireMode.All:
                     itemQty = heldQty;
                     break;
-                case UnAcquireMode.TargetAmount:
+                case UnAcquireMode.Set:
                     itemQty = Math.Min(adventureEvent.Quantity, heldQty);
                     break;
                 default:
@@ -73,7 +82,7 @@ namespace NortaTec.Adventures.AdventureEvents
                 case UnAcquireAction.Destroy:
                     target.RemoveItemQuantity(singleItem.Name, (int)itemQty);
                     break;
-                case UnAcquireAction.DropInRoom:
+                case UnAcquireAction.Drop:
                     target.RemoveItemQuantity(singleItem.Name, (int)itemQty);
                     var clone = singleItem.Clone();
                     clone.SetAttribute("QTY", itemQty);

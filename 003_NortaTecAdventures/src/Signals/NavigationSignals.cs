@@ -28,5 +28,17 @@ namespace NortaTec.Adventures.Signals
 
         public static Signal<string> NavigatedToAdventureDetails = new Signal<string>();
 		#endregion
+
+		/// <summary>
+		/// The keys SetTopLevelView takes, one for each of NortaTec.Adventures.Enums.TopLevelViews
+		/// </summary>
+		public static class TopLevelViews
+		{
+			public const int ChooseAdventure = (int)Enums.TopLevelViews.ChooseAdventure;
+			public const int CharacterCreation = (int)Enums.TopLevelViews.CharacterCreation;
+			public const int CharacterMenu = (int)Enums.TopLevelViews.CharacterMenu;
+			public const int Adventure = (int)Enums.TopLevelViews.Adventure;
+			public const int StorysOverview = ChooseAdventure;
+		}
 	}
 }

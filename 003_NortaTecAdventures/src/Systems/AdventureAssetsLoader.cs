@@ -69,7 +69,7 @@ namespace NortaTec.Adventures.Systems
         void GetIpIndexAndLuaCachedAsset(string ipId, string adventureId)
         {
             m_ipAssetIndex = Provider.Get<IAssetCache>().GetOrAddIpIndex(ipId);
-            m_luaCachedAsset = m_ipAssetIndex.GetOrAddAsset(adventureId + ".lua", AssetType.AdventureLuaSource);
+            m_luaCachedAsset = m_ipAssetIndex.GetOrAddAsset(adventureId + ".lua", AssetType.Adventure);
         }
 
         bool GetAdventureCacheAssetGroup()
@@ -108,7 +108,7 @@ namespace NortaTec.Adventures.Systems
 
         private void BlockingAdventureManifestVerified(CachedAssetInfo cachedAssetInfo)
         {
-            if (cachedAssetInfo.Status == CacheAssetStatus.LoadedLocal || cachedAssetInfo.Status == CacheAssetStatus.Ready)
+            if (cachedAssetInfo.Status == CacheAssetStatus.LocallyAvailable || cachedAssetInfo.Status == CacheAssetStatus.Verified)
             {
                 ProgressIndicatorSignals.ReportProgress.Dispatch(cachedAssetInfo, .8f);
 
@@ -124,7 +124,7 @@ namespace NortaTec.Adventures.Systems
         {
             if (!GetAdventureCacheAssetGroup()) { return; }
 
-            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Loaded)
+            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Verified)
             {
                 BlockingVerifyAllComplete(m_adventureCacheAssetGroup);
                 return;
@@ -137,7 +137,7 @@ namespace NortaTec.Adventures.Systems
 
         private void BlockingQueryAdventureAssetsComplete(CacheAssetGroup cacheAssetGroup)
         {
-            if (cacheAssetGroup.Status != CacheAssetGroupStatus.UpdateNeeded)
+            if (cacheAssetGroup.Status != CacheAssetGroupStatus.UpdatesAvailable)
             {
                 BlockingVerifyAllComplete(m_adventureCacheAssetGroup);
                 return;
@@ -182,8 +182,8 @@ namespace NortaTec.Adventures.Systems
 
         private void NonBlockingLocallyVerifyAllComplete(CacheAssetGroup cacheAssetGroup)
         {
-            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Missing ||
-                m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Loaded)
+            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.MissingLocalAssets ||
+                m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Verified)
             {
                 m_callback.TryExecute(new ActionAttemptResult<Adventure>() { Success = true, Data = Adventure });
             }
@@ -209,7 +209,7 @@ namespace NortaTec.Adventures.Systems
         {
             if (!GetAdventureCacheAssetGroup()) { return; }
 
-            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Loaded)
+            if (m_adventureCacheAssetGroup.Status == CacheAssetGroupStatus.Verified)
             {
                 BackgroundVerifyAllComplete(m_adventureCacheAssetGroup);
                 return;

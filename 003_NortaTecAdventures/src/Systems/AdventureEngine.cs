@@ -3,6 +3,9 @@ using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
+using NortaTec.Adventures.Systems.BardsRetelling;
+using NortaTec.Adventures.Systems.BardsRetelling.Interfaces;
+using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Adventures.Systems.ItemGeneration;
@@ -49,12 +52,14 @@ namespace NortaTec.Adventures.Systems
             Provider.Register<ICombatSystem>(new CombatSystem());
             Provider.Register<IItemGenerator>(new ItemGenerator());
             Provider.Register<IAdventureLogSystem>(new NortaTec.Adventures.Data.AdventureLogs.AdventureLogSystem());
+            Provider.Register<IBardRetellingSystem>(new BardsSystem());
         }
 
         private void InitializeSubSystems()
         {
             Provider.Get<IAdventureRunnerSystem>().Initialize();
             Provider.Get<IAdventureLogSystem>().Initialize();
+            Provider.Get<IBardRetellingSystem>().Initialize(Provider.Get<IDataPersistanceSystem>());
         }
         #endregion
 

@@ -1,4 +1,3 @@
-using Core;
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureModels;
@@ -10,7 +9,6 @@ using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Systems.BardsRetelling.Interfaces;
 using NortaTec.Adventures.Systems.CharacterCreator;
 using NortaTec.Adventures.Systems.CharacterCreator.Interfaces;
-using NortaTec.Adventures.Data.Constants;
 using NortaTec.Adventures.Systems.Templatization.Interfaces;
 
 namespace NortaTec.Adventures.Systems

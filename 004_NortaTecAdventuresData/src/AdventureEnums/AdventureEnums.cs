@@ -51,7 +51,8 @@ namespace NortaTec.Adventures.Data.AdventureEnums {
 		Subtract,
 		Multiply,
 		Absolute,
-		Reset
+		Reset,
+		Division
 	}
 
 	public enum RollType {

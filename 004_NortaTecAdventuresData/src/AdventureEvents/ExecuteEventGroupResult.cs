@@ -4,6 +4,9 @@ namespace NortaTec.Adventures.Data.AdventureEvents
 {
     public class ExecuteEventGroupResult : AdventureEventResult<ExecuteEventGroupEvent>
     {
+        public ExecuteEventGroupResult()
+        {}
+
         public ExecuteEventGroupResult(ExecuteEventGroupEvent adventureEvent) : base(adventureEvent)
         {}
     }

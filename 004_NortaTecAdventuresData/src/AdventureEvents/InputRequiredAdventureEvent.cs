@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Core;
 
 namespace NortaTec.Adventures.Data.AdventureEvents
 {

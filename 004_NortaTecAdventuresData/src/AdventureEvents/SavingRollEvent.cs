@@ -1,5 +1,4 @@
 using System;
-using NortaTec.Core;
 using System.Runtime.Serialization;
 using NortaTec.Adventures.Data.AdventureUtils;
 using NortaTec.Adventures.Data.AdventureEnums;

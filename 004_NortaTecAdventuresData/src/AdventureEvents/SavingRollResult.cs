@@ -1,6 +1,5 @@
 using System;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Core;
 
 namespace NortaTec.Adventures.Data.AdventureEvents {
 	public class SavingRollResult : AdventureEventResult<SavingRollEvent> {

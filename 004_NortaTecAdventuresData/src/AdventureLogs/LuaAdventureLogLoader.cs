@@ -33,7 +33,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             var script = new Script();
 
             //Register Types
-            UserData.RegisterType<Monster>(InteropAccessMode.NoReflectionAllowed);
+            UserData.RegisterType<Monster>(InteropAccessMode.Default);
 
             //Script Global methods
             script.Globals["adventureLogHeader"] = (Action<DynValue>) DefineHeader;
@@ -103,7 +103,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 
         private void RegisterLogEntry<T>(Script lua, string globalName) where T : IAdventureLogEntry
         {
-            UserData.RegisterType<T>(InteropAccessMode.NoReflectionAllowed);
+            UserData.RegisterType<T>(InteropAccessMode.Default);
             lua.Globals[globalName] = (Func<DynValue, T>) CreateLogEntryReader<T>;
         }
 

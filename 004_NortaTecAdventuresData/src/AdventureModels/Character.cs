@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using NortaTec.Adventures.Data.AdventureAttributeKeys;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureSignals;
 using NortaTec.Core.Extentions;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using NortaTec.Core.Extentions;
 using NortaTec.Core.Services;
 using NortaTec.Core.Signals;
@@ -99,6 +100,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			{
 				cacheManager.LocallyVerifyAsset(IpId, assetInfo, null);
 			}
+
+			CompleteWhenNothingStarted(Assets.Count);
 		}
 
 		/// <summary>
@@ -142,6 +145,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			{
 				cacheManager.UpdateAssetStatus(IpId, assetInfo, null);
 			}
+
+			CompleteWhenNothingStarted(Assets.Count);
 		}
 
 		public void UpdateAssets(Action<CacheAssetGroup> callback)
@@ -176,6 +181,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			m_pendingQueryItems.Clear();
 
 			var cacheManager = Provider.Get<ICacheManager>();
+			var updateCount = Assets.Values.Count(t => t.Status == CacheAssetStatus.UpdateAvailable);
 			
 			foreach (var assetCacheInfo in Assets.Values)
 			{
@@ -184,6 +190,20 @@ namespace NortaTec.Adventures.Data.DataPersistance
 				m_pendingQueryItems.Add(assetCacheInfo);
 				cacheManager.UpdateAsset(IpId, assetCacheInfo, null);
 
+			}
+
+			CompleteWhenNothingStarted(updateCount);
+		}
+
+		/// <summary>
+		/// A group with nothing to check or download is done at once.
+		/// </summary>
+		private void CompleteWhenNothingStarted(int startedCount)
+		{
+			if (startedCount == 0)
+			{
+				Status = CacheAssetGroupStatus.Verified;
+				StatusChanged.Dispatch(this);
 			}
 		}
 
@@ -226,7 +246,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			if (m_pendingQueryItems.Count == 0)
 			{
 				// Now we know we have the update info
-				Status = (MissingLocalCount > 0 ?  CacheAssetGroupStatus.MissingFiles : CacheAssetGroupStatus.Verified);
+				Status = (MissingLocalCount > 0 ?  CacheAssetGroupStatus.MissingLocalAssets : CacheAssetGroupStatus.Verified);
 
 				// Stop the stopwatch
 				Stopwatch.Stop();
@@ -264,7 +284,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			if (m_pendingQueryItems.Count == 0)
 			{
 				// Now we know we have the update info
-				Status = (UpdateSize > 0 ? CacheAssetGroupStatus.UpdateAvailable : CacheAssetGroupStatus.NoUpdateAvailable);
+				Status = (UpdateSize > 0 ? CacheAssetGroupStatus.UpdatesAvailable : CacheAssetGroupStatus.Verified);
 
 				// Stop the stopwatch
 				Stopwatch.Stop();
@@ -296,7 +316,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			if (m_pendingQueryItems.Count == 0)
 			{
 				// Now we have downloaded all files
-				Status = (UpdateSize > 0 ? CacheAssetGroupStatus.UpdateAvailable : CacheAssetGroupStatus.NoUpdateAvailable);
+				Status = (UpdateSize > 0 ? CacheAssetGroupStatus.UpdatesAvailable : CacheAssetGroupStatus.Verified);
 
 				// Stop the stopwatch
 				Stopwatch.Stop();

@@ -216,6 +216,9 @@ namespace NortaTec.Adventures.Data.DataPersistance
             RegisterAdventureEvent<ExecuteEventGroupEvent>(lua, "executeEventGroup");
             RegisterAdventureEvent<CashOutItemsEvent>(lua, "cashOutItems");
             RegisterAdventureEvent<DivideGoldEvent>(lua, "divideGold");
+            RegisterAdventureEvent<RandomChoiceEvent>(lua, "randomChoice");
+            RegisterAdventureEvent<BardTextEvent>(lua, "bardText");
+            RegisterAdventureEvent<ScriptEvent>(lua, "script");
 
             RegistgerQueryCriteria<SingleCriteria>(lua, "singleResult");
             RegistgerQueryCriteria<RangeCriteria>(lua, "rangeResult");

@@ -19,7 +19,7 @@ namespace Assets.Converters
             {
                 // Boolean-typed attributes come back as a bool that is true for any value above
                 // zero, so 2 gives true and 0 gives false; other types return the raw value.
-                if (result.AttributeDefinition.ValueType == NortaTec.Adventures.Data.AdventureEnums.AdventureAttributeValueType.Boolean)
+                if (result.AttributeDefinition.ValueType == NortaTec.Adventures.Data.AdventureEnums.AdventureAttributeValueType.Flag)
                     return result.Value > 0;
                 return result.Value;
             }

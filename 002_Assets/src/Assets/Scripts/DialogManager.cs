@@ -13,7 +13,6 @@ using Assets.Signals;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Interfaces;
 using NortaTec.Core.ErrorHandling;
-using NortaTec.Core.ErrorHandling.Interfaces;
 using SimpleBind.DataBinding;
 using UnityEngine;
 using UnityEngine.UI;

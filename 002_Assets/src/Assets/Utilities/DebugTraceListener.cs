@@ -4,6 +4,7 @@
  */
 using System.Diagnostics;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace Assets.Utilities
 {

@@ -20,7 +20,6 @@ using Assets.ViewModels.Interfaces;
 using AzureStorageClient.Storage;
 using NortaTec.Core;
 using NortaTec.Core.ErrorHandling;
-using NortaTec.Core.EventBindingCompatibility;
 using NortaTec.Core.Extentions;
 using NortaTec.Core.Services;
 using NortaTec.Core.Signals;
@@ -94,6 +93,7 @@ namespace Assets.ViewModels
             Provider.Register<IUserSystem>(new PlayfabUserManager());
 
             Provider.Register<IStoreManager>(new StoreManager());
+            Provider.Register<IAdManager>(new StandInAdManager());
             Provider.Register<IAchievementSystem>(new AchievementSystem());
         }
 
@@ -112,7 +112,7 @@ namespace Assets.ViewModels
         }
         private void RegisterForSignals()
         {
-            AdventureSignals.UserSignals.UserLoggedIn.AddListener(LoginCompleteHandler);
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(LoginCompleteHandler);
 
             global::NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelView.AddListener((t) => NavigateToTopLevelView(t));
             NavigationSignals.SetTopLevelViewModel.AddListener(NavigateToTopLevelViewModel);

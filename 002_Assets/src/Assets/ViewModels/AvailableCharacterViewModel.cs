@@ -2,7 +2,6 @@ using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Services;
-using NortaTec.Core.UI.Attributes;
 
 using SimpleBind;
 using SimpleBind.EventBinding;
@@ -80,7 +79,7 @@ namespace Assets.ViewModels
         public void StartNewAdventure()
         {
             SetCurrentCharacterSelection();
-            NavigationSignals.SetTopLevelView.Dispatch(TopLevelView.TemplateSelect);
+            NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseAdventure);
         }
 
         public void ContinueLastAdventure()
@@ -94,7 +93,7 @@ namespace Assets.ViewModels
         {
             var viewModel = new SpendCharacterAdventurePointsViewModel(Data, () =>
             {
-                NavigationSignals.SetTopLevelView.Dispatch(TopLevelView.OwnedCharacterSelect);
+                NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseExistingCharacter);
             });
             NavigationSignals.SetTopLevelViewModel.Dispatch(viewModel);
         }
@@ -104,7 +103,7 @@ namespace Assets.ViewModels
             var viewModel = new AdventureRunner.OutOfAdventureCharacterDetailsViewModel();
             viewModel.Initialize(Data, () =>
             {
-                NavigationSignals.SetTopLevelView.Dispatch(TopLevelView.OwnedCharacterSelect);
+                NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseExistingCharacter);
             });
             NavigationSignals.SetTopLevelViewModel.Dispatch(viewModel);
         }

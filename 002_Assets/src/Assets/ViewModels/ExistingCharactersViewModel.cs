@@ -28,7 +28,7 @@ namespace Assets.ViewModels
 			Header = new CommonHeaderViewModel()
 			{
 				Title = "Choose your Character",
-				BackCommand = new SimpleBind.EventBinding.Command("Back to Main Menu", () => NavigationSignals.SetTopLevelView.Dispatch(ViewType.HighLevelFrame))
+				BackCommand = new SimpleBind.EventBinding.Command("Back to Main Menu", () => NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseAdventure))
 			};
                 
 
@@ -54,7 +54,7 @@ namespace Assets.ViewModels
 
 		public void CreateCharacter()
 		{
-			NavigationSignals.SetTopLevelView.Dispatch(ViewType.CreateCharacterFrame);
+			NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.CreateCharacter);
 		}
 
 		public void RefreshAllCharacters()

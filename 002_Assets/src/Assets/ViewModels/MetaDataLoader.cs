@@ -7,7 +7,6 @@ using NortaTec.Adventures.Data;
 using NortaTec.Core.Signals;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.Templatization.Interfaces;
-using NortaTec.Adventures.Data.AdventureModels.Attributes;
 using System;
 using NortaTec.Core.Extentions;
 
@@ -37,12 +36,12 @@ namespace Assets.ViewModels
             if (LocalVerify)
             {
                 Debug.Log("Locally Verify IpConfiguration");
-                m_ipIndex.LocallyVerifyAsset("IpConfiguration.lua", AssetType.Data, IpConfigurationLocallyVerified);
+                m_ipIndex.LocallyVerifyAsset("IpConfiguration.lua", AssetType.MetaData, IpConfigurationLocallyVerified);
             }
             else
             {
                 Debug.Log("Fully Verify IpConfiguration");
-                m_ipIndex.VerifyAsset("IpConfiguration.lua", AssetType.Data, IpConfigurationVerified);
+                m_ipIndex.VerifyAsset("IpConfiguration.lua", AssetType.MetaData, IpConfigurationVerified);
             }
             
         }
@@ -143,12 +142,12 @@ namespace Assets.ViewModels
             Debug.Log("IpUpdate Result Complete: " + result);
 
 
-            string cachePath = Provider.Get<ICacheManager>().GetIpDataCachePath(IpId, AssetType.Data);
+            string cachePath = Provider.Get<ICacheManager>().GetIpDataCachePath(IpId, AssetType.MetaData);
             Provider.Get<IDataPersistanceSystem>().LoadCoreData(cachePath);
 
             IpLoadRequiredSoundBanks();
             LoadHeroPortraits();
-            VerifyIpDefaultCharacters(Provider.Get<ICacheManager>().GetIpDataCachePath(IpId, AssetType.Character));
+            VerifyIpDefaultCharacters(Provider.Get<ICacheManager>().GetIpDataCachePath(IpId, AssetType.DefaultCharacter));
 
             PlayerPrefs.SetString(MetaDataDateKey, m_heartBeatData.MetaDataTimestamp.ToString());
             PlayerPrefs.SetString(SoundBankDateKey, m_heartBeatData.SoundBankTimestamp.ToString());
@@ -160,7 +159,7 @@ namespace Assets.ViewModels
         private void IpLoadRequiredSoundBanks()
         {
             IpConfiguration currentIp = Provider.Get<ITemplatizationManager>().CurrentIpConfiguration;
-            AdventureSignals.SoundSignals.LoadSoundBanks.Dispatch(currentIp.RequiredSoundBanks);
+            NortaTec.Adventures.Data.AdventureSignals.SoundSignals.LoadSoundBanks.Dispatch(currentIp.RequiredSoundBanks);
         }
 
         private void LoadHeroPortraits()

@@ -68,7 +68,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
             Adventure = adventure;
             Character = character.CloneCharacter();
             Log = log;
-            Status = CompleteAdventureStatus.Unknown;
+            Status = CompleteAdventureStatus.InProgress;
 
             m_adventureEventSystem = adventureEventSystem;
             Targets = new Dictionary<string, Func<AdventureObject>>

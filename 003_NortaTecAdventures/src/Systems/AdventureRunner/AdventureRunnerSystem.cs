@@ -51,7 +51,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 				context.Log.Completed(AdventureCompletedReason.Abandoned);
 
 				SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
-				NavigationSignals.SetTopLevelView.Dispatch(NavigationState.MainMenuView);
+				NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 				CurrentAdventure = null;
 
 				SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
-				NavigationSignals.SetTopLevelView.Dispatch(NavigationState.MainMenuView);
+				NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
 			}
 		}
 
@@ -73,9 +73,11 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 			{
 				context.Character.BaseCharacter.InProgressAdventureStoreId = string.Empty;
 
-				if (context.Status == CompleteAdventureStatus.Alive)
+				if (context.Status != CompleteAdventureStatus.Died && !context.Character.DeadCheck().IsDead)
 				{
-					context.Log.Completed (AdventureCompletedReason.Completed);
+					context.Log.Completed (AdventureCompletedReason.Survived);
+
+					context.Character.ApplyChangesToBaseCharacter();
 
 					m_dataPersistanceSystem.Save (context.Character.BaseCharacter);
 
@@ -84,11 +86,11 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
 					// move to main menu
 					SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
-					NavigationSignals.SetTopLevelView.Dispatch(NavigationState.MainMenuView);
+					NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
 				}
-				else if (context.Status == CompleteAdventureStatus.Dead)
+				else
 				{
-					context.Log.Completed (AdventureCompletedReason.Dead);
+					context.Log.Completed (AdventureCompletedReason.Died);
 
 					// build score screen data
 					var scoreData = new Dictionary<string,float> 
@@ -117,13 +119,13 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 		{
 			// Get Adventure From Id
 			Provider.Get<IAssetCache> ().GetOrAddIpIndex (m_dataPersistanceSystem.CurrentIpConfiguration.IpId)
-				.VerifyAsset (adventureId + ".lua", AssetType.AdventureScripts,
+				.VerifyAsset (adventureId + ".lua", AssetType.Adventure,
 				              a => StartNewAdventureAssetStatusChangedHandler (a, character));
 		}
 
 		void StartNewAdventureAssetStatusChangedHandler (CachedAssetInfo asset, Character character)
 		{
-			if (asset.Status == CacheAssetStatus.CachedAndVerified)
+			if (asset.Status == CacheAssetStatus.Verified)
 			{
 				// get adventure
 				var adventure = m_dataPersistanceSystem.LoadAdventure (asset.LocalPath);
@@ -135,7 +137,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 			{
 				Console.WriteLine ("Error getting adventure: " + asset.ErrorMessage);
 				ErrorSignals.Error.Dispatch ("Unable to load Adventure");
-				NavigationSignals.SetTopLevelView.Dispatch(NavigationState.MainMenuView);
+				NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
 			}
 		}
 

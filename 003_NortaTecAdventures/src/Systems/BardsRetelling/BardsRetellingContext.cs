@@ -11,8 +11,6 @@ using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureLogs;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
-using NortaTec.Adventures.Data.MetaParser;
-using NortaTec.Adventures.Data.MetaParser.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;

@@ -7,7 +7,6 @@ using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
-using NortaTec.Adventures.Data.MetaParser.Interfaces;
 using NortaTec.Adventures.Systems.BardsRetelling.Interfaces;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 

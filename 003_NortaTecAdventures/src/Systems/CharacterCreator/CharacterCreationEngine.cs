@@ -8,7 +8,6 @@ using NortaTec.Core.Services;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
-using NortaTec.Adventures.Data.MetaParser.Interfaces;
 using NortaTec.Adventures.Systems.CharacterCreator.Interfaces;
 
 namespace NortaTec.Adventures.Systems.CharacterCreator

@@ -1,6 +1,5 @@
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Adventures.Data.Constants;
 using NortaTec.Adventures.Systems.CharacterCreator.Interfaces;
 
 namespace NortaTec.Adventures.Systems.CharacterCreator

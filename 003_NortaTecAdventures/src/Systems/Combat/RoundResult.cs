@@ -4,6 +4,9 @@ namespace NortaTec.Adventures.Systems.Combat
     {
         Won,
         Lost,
-        Tie
+        Tie,
+        PlayersWin = Won,
+        PlayerLost = Lost,
+        Tied = Tie
     }
 }

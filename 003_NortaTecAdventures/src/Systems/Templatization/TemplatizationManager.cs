@@ -3,9 +3,7 @@ using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.Templatization.Interfaces;
-using NortaTec.Core.Data.DataPersistance;
 using NortaTec.Core.Extentions;
-using NortaTec.Core.Interfaces;
 using NortaTec.Core.Services;
 
 namespace NortaTec.Adventures.Systems.Templatization

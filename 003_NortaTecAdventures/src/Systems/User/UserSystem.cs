@@ -1,7 +1,6 @@
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureSignals;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
-using NortaTec.Adventures.Interfaces;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core;
 using NortaTec.Core.ErrorHandling;

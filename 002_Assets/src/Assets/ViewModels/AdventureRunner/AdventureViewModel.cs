@@ -6,7 +6,6 @@ using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Core.Services;
-using NortaTec.Unity.UIE;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -259,7 +258,7 @@ namespace Assets.ViewModels.AdventureRunner
             NortaTec.Adventures.Data.AdventureModels.Adventure adventure,
             NortaTec.Adventures.Data.AdventureModels.Character character)
         {
-            NavigationSignals.SetTopLevelView.Dispatch(Navigation.ViewType.Adventure);
+            NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.AdventureRunner);
 
             m_adventureSystem.StartNewAdventure(adventure, character);
         }
@@ -268,7 +267,7 @@ namespace Assets.ViewModels.AdventureRunner
             NortaTec.Adventures.Data.AdventureModels.Adventure adventure,
             NortaTec.Adventures.Data.AdventureModels.Character character)
         {
-            NavigationSignals.SetTopLevelView.Dispatch(Navigation.ViewType.Adventure);
+            NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.AdventureRunner);
 
             m_adventureSystem.ContinueLastAdventure(adventure, character);
         }

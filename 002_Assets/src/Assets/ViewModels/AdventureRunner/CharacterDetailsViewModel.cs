@@ -89,7 +89,7 @@ namespace Assets.ViewModels.AdventureRunner
             DamageValue = string.Format("{0}", Character.GetAttributeValueOrZero("DICE"));
             AddsValue = Character.GetAttributeValueOrZero("ADDS").ToString();
             AdventurePoints = Character.GetAttributeValueOrZero("AP").ToString();
-            ArmorValue = Character.GetAttributeValueOrZero("ARM").ToString();
+            ArmorValue = Character.GetAttributeValueOrZero("HITS").ToString();
             GoldValue = Character.GetAttributeValueOrZero("GOLD").ToString();
 
             BuildPrimeAttributes();
@@ -119,7 +119,7 @@ namespace Assets.ViewModels.AdventureRunner
                         AdventurePoints = attribute.Value.ToString();
                         break;
 
-                    case "ARM":
+                    case "HITS":
                         ArmorValue = attribute.Value.ToString();
                         break;
 

@@ -41,10 +41,10 @@ namespace Assets.ViewModels.AdventureRunner
 
         protected virtual void RegisterSignals()
         {
-            AdventureSignals.CharacterSignals.ReInitialized.AddWeakListener(OnCharacterReInitialized);
-            AdventureSignals.CharacterSignals.ItemsAquired.AddWeakListener(OnItemsAquired);
-            AdventureSignals.CharacterSignals.ItemDropped.AddWeakListener(OnItemDropped);
-            AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddWeakListener(OnEquippedItemsUpdated);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ReInitialized.AddWeakListener(OnCharacterReInitialized);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ItemsAquired.AddWeakListener(OnItemsAquired);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ItemDropped.AddWeakListener(OnItemDropped);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddWeakListener(OnEquippedItemsUpdated);
         }
 
         private void OnCharacterReInitialized(Character character)

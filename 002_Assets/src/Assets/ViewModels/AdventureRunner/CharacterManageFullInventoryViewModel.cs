@@ -5,7 +5,6 @@ using Assets.ViewModels.Common;
 using Assets.ViewModels.Dialogs;
 using NortaTec.Adventures.Data;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Core.Signals.Extensions;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureAttributeKeys;
 using System.Collections.ObjectModel;
@@ -21,9 +20,9 @@ namespace Assets.ViewModels.AdventureRunner
         
         public CharacterManageFullInventoryViewModel(Character character, IEnumerable<AdventureObject> extraItems, Action<CharacterManageFullInventoryViewModel, AcquireItemsResult> callbackMethod)
         {
-            AdventureSignals.CharacterSignals.ItemDropped.AddListener(OnItemDropped);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ItemDropped.AddListener(OnItemDropped);
             ViewSignals.DiscardExtraItem.AddListener(this.RemoveExtraItem);
-			AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddListener(this.OnItemEquipped);
+			NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddListener(this.OnItemEquipped);
             
             this.m_callbackMethod = callbackMethod;
             this.m_extraItemsToAcquire = extraItems.ToList();
@@ -121,13 +120,13 @@ namespace Assets.ViewModels.AdventureRunner
             }
             else
             {
-                AdventureSignals.CharacterSignals.ItemDropped.RemoveListener(OnItemDropped);
+                NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ItemDropped.RemoveListener(OnItemDropped);
                 ViewSignals.DiscardExtraItem.RemoveListener(this.RemoveExtraItem);
-                AdventureSignals.CharacterSignals.EquippedItemsUpdated.RemoveListener(this.OnItemEquipped);
+                NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.EquippedItemsUpdated.RemoveListener(this.OnItemEquipped);
                 
                 AcquireItemsResult result = this.Character.AquireItems(this.ExtraItemsToAcquire.Select(e => e.Item).ToList());
 
-                AdventureSignals.CharacterSignals.CompleteFullInventoryManagement.Dispatch(this);
+                NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CompleteFullInventoryManagement.Dispatch(this);
                 m_callbackMethod(this, result);
             }
         }

@@ -3,12 +3,10 @@ using Assets.ViewModels.Common;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Signals;
 using SimpleBind.EventBinding;
-using NortaTec.Core.Signals.Extensions;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Adventures.Data.AdventureAttributeKeys;
-using NortaTec.Adventures.Logic;
 
 namespace Assets.ViewModels.AdventureRunner
 {

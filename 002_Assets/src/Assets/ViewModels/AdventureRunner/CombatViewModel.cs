@@ -115,7 +115,7 @@ namespace Assets.ViewModels.AdventureRunner
 
                     break;
 
-                case CombatState.CompletedRound:
+                case CombatState.CompleteRound:
                     {
                         CompleteRoundHandler();
                     }
@@ -598,9 +598,9 @@ namespace Assets.ViewModels.AdventureRunner
             var enemyRollConfig =
                 new RollConfiguration
                 {
-                    DieType = DieType.Standard,
+                    DieType = DieType.D6,
                     NumberOfDie = totalEnemyDice,
-                    RollType = RollType.Success,
+                    RollType = RollType.Standard,
                 };
 
             DiceSignals.EnemyVisualRoll.Dispatch(enemyRollConfig, EnemyRollComplete, null, duelingDice);
@@ -644,9 +644,9 @@ namespace Assets.ViewModels.AdventureRunner
             var playerRollConfig =
                 new RollConfiguration
                 {
-                    DieType = DieType.Standard,
+                    DieType = DieType.D6,
                     NumberOfDie = Math.Max((int)m_combatContext.Players[0].GetAttributeValueOrZero("DICE"), 1),
-                    RollType = RollType.Success,
+                    RollType = RollType.Standard,
                 };
 
             DiceSignals.VisualRoll.Dispatch(playerRollConfig, PlayerRollComplete, null, null);

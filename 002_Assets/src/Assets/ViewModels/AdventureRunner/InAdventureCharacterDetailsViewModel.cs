@@ -5,8 +5,6 @@ using NortaTec.Adventures.Data.AdventureAttributeKeys;
 using NortaTec.Adventures.Signals;
 using UnityEngine;
 using SimpleBind.EventBinding;
-using NortaTec.Core.Signals.Extensions;
-using NortaTec.Core.Signals.Interfaces;
 using Assets.Signals;
 
 

@@ -5,7 +5,6 @@ using System.Text;
 using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Adventures.Data.AdventureUtilities;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.ItemGeneration;
 

@@ -71,7 +71,7 @@ namespace Assets.ViewModels.AdventureRunner
 	    {
             if (Provider.Get<NortaTec.Adventures.Data.DataPersistance.ICharacterManager>().DeleteCharacter(Character))
             {
-                AdventureSignals.UserSignals.SelectedCharacterChanged.Dispatch(Guid.Empty);
+                NortaTec.Adventures.Data.AdventureSignals.UserSignals.SelectedCharacterChanged.Dispatch(Guid.Empty);
                 NavigationSignals.ChooseExistingCharacter.Dispatch();
             } 
 

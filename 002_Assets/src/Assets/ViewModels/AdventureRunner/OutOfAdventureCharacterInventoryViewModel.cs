@@ -4,7 +4,6 @@ using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Signals;
 using NortaTec.Core.Services;
 using SimpleBind.EventBinding;
-using SimpleBind.Infrastructure;
 using System;
 using Assets.ViewModels.ExistingCharacters;
 

@@ -7,12 +7,9 @@ using NortaTec.Adventures.Signals;
 using NortaTec.Core.Extentions;
 using NortaTec.Core.Services;
 using UnityEngine;
-using SimpleBind.Infrastructure;
 
 using Assets.ViewModels.Dialogs;
 using Assets.Signals;
-using Assets.Components.MessageWindow;
-using Assets.ViewModels.Messages;
 using Assets.ViewModels.ExistingCharacters;
 
 namespace Assets.ViewModels.AdventureRunner

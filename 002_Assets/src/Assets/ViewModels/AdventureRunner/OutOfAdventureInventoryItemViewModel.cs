@@ -45,7 +45,7 @@ namespace Assets.ViewModels.AdventureRunner
 
 			if (IsEquipable)
 			{
-				AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddWeakListener(EquippedItemsUpdatedHandler);
+				NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.EquippedItemsUpdated.AddWeakListener(EquippedItemsUpdatedHandler);
                 UpdateEquipCommand();
 			}
             else if(!Item.HasAttribute("COIN"))
@@ -138,7 +138,7 @@ namespace Assets.ViewModels.AdventureRunner
 			else
 			{
 				gold.ModifyAttribute("QTY", (float)cost);
-				AdventureSignals.CharacterSignals.ItemsAquired.Dispatch(m_character, new List<AdventureObject> {gold});
+				NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ItemsAquired.Dispatch(m_character, new List<AdventureObject> {gold});
 			}
 		}
 

@@ -85,7 +85,7 @@ namespace Assets.ViewModels.AdventureRunner
                 TopTitle = string.Empty;
                 if (result.TotalCount >= m_neededValue)
                 {
-                    AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Play_victory");
+                    NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Play_victory");
                     Title = "SUCCESS!";
                     SavingThrowResultColorStatusFlag = "SUCCESS";
                     SubTitle = "You rolled well enough";
@@ -94,7 +94,7 @@ namespace Assets.ViewModels.AdventureRunner
                 }
                 else
                 {
-                    AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Play_defeat");
+                    NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Play_defeat");
                     Title = "FAILURE...";
                     SavingThrowResultColorStatusFlag = "FAILURE";
                     SubTitle = "You did not roll well";

@@ -55,7 +55,7 @@ namespace Assets.ViewModels.CharacterCreation
                         case ModifierMode.Additive:
                             additive += modifier.Amount;
                             break;
-                        case ModifierMode.Multiplier:
+                        case ModifierMode.Multiply:
                             multiplier += modifier.Amount;
                             break;
                         case ModifierMode.Division:

@@ -4,7 +4,6 @@ using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
-using NortaTec.Adventures.Data.Interfaces;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.CharacterCreator.Interfaces;
 using NortaTec.Adventures.Systems.User.Interfaces;

@@ -15,7 +15,7 @@ namespace Assets.ViewModels.CharacterCreation
     {
         private readonly RollConfiguration m_rollConfiguration = new RollConfiguration()
         {
-            DieType = DieType.d6, RollType = RollType.Add, NumberOfDie = 3
+            DieType = DieType.D6, RollType = RollType.ARO, NumberOfDie = 3
         };
 
         private RollResults m_currentRollResult;

@@ -7,7 +7,7 @@ namespace Assets.ViewModels.Dialogs
     {
         private readonly Action m_okAction;
  
-        public OkDialogViewModel(string title, string text, Action okAction)
+        public OkDialogViewModel(string title, string text, Action okAction = null)
             : this(title, text, "Ok", okAction)
         {
         }

@@ -8,12 +8,12 @@ namespace Assets.ViewModels.Dialogs
         private readonly Action m_yesAction;
         private readonly Action m_noAction;
 
-        public YesNoDialogViewModel(string title, string text, Action yesAction, Action noAction)
+        public YesNoDialogViewModel(string title, string text, Action yesAction, Action noAction = null)
             : this(title, text, "Yes", "No", yesAction, noAction)
         {
         }
 
-        public YesNoDialogViewModel(string title, string text, string yesLabel, string noLabel, Action yesAction, Action noAction)
+        public YesNoDialogViewModel(string title, string text, string yesLabel, string noLabel, Action yesAction, Action noAction = null)
             : base(title, text)
         {
             m_yesAction = yesAction;

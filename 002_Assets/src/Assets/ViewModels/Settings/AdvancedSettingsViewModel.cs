@@ -115,7 +115,7 @@ namespace Assets.ViewModels.Settings
 				var dataPersistanceSystem = Provider.Get<IDataPersistanceSystem>();
 				string destinationFolder = Path.Combine(dataPersistanceSystem.PersistanceDataPath, "Adventures");
 
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 
 				new FastZip().ExtractZip(path, destinationFolder, string.Empty);
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.Helpers;
 using Assets.Scripts.Interfaces;
 using Assets.Signals;
 using Assets.ViewModels.Common;

@@ -8,4 +8,9 @@ namespace NortaTec.Adventures.Systems.AdventureEvents.Interfaces
     {
         IAdventureEventResult Process(AdventureEvent adventureEvent, IAdventureContext context);
     }
+
+    public interface IAdventureEventProcessor<T> : IAdventureEventProcessor where T : class
+    {
+        IAdventureEventResult Process(T adventureEvent, IAdventureContext context);
+    }
 }

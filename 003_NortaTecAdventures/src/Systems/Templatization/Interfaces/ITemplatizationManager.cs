@@ -1,5 +1,4 @@
 using System;
-using Core;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 
