@@ -19,7 +19,10 @@ namespace NortaTec.Adventures.AdventureEvents
 			
 			return new BardTextEventResult()
 			{
-				BardText = resultText
+				BardText = resultText,
+				EventId = adventureEvent.Id,
+				NextEventId = adventureEvent.NextEventId,
+				NextRoomId = ""
 			};
 		}
 		

@@ -20,7 +20,9 @@ namespace NortaTec.Adventures.AdventureEvents
             var nextEventId = adventureChoiceEvent.EventIds[randomIndex];
             var result = new RandomChoiceEventResult()
             {
-                NextEventId = nextEventId
+                EventId = adventureChoiceEvent.Id,
+                NextEventId = nextEventId,
+                NextRoomId = ""
             };
             adventureChoiceEvent.Reset();
             context.Log.Record<RandomChoiceEventResult>(result);

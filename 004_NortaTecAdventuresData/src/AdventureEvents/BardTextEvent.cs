@@ -13,7 +13,12 @@ namespace NortaTec.Adventures.Data.AdventureEvents
 
         public override AdventureEvent Clone()
         {
-            var result = new BardTextEvent();
+            var result = new BardTextEvent()
+            {
+                Text = Text,
+                Replacements = Replacements,
+                NextEventId = NextEventId
+            };
             CloneTo(result);
 
             return result;

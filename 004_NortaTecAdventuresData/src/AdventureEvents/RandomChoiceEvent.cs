@@ -11,7 +11,10 @@ namespace NortaTec.Adventures.Data.AdventureEvents
         public List<int> EventIds { get; set; }
         public override AdventureEvent Clone()
         {
-            var result = new RandomChoiceEvent();
+            var result = new RandomChoiceEvent()
+            {
+                EventIds = EventIds
+            };
             CloneTo(result);
 
             return result;

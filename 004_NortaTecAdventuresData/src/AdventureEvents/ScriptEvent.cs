@@ -6,7 +6,7 @@ namespace NortaTec.Adventures.Data.AdventureEvents {
 		public int NextEventId { get; set; }
 
 		public override AdventureEvent Clone() {
-			var clone = new ScriptEvent();
+			var clone = new ScriptEvent { NextEventId = NextEventId };
 			CloneTo(clone);
 			return clone;
 		}

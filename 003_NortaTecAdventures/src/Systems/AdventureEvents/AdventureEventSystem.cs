@@ -44,6 +44,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 			this.RegisterHandler<ExecuteEventGroupEvent> (new ExecuteEventGroupEventProcessor ());
 			this.RegisterHandler<CashOutItemsEvent> (new CashOutItemsEventProcessor ());
 			this.RegisterHandler<DivideGoldEvent> (new DivideGoldEventProcessor ());
+			this.RegisterHandler<ScriptEvent> (new ScriptEventProcessor ());
 		}
 
 		public void RegisterHandler<T> (IAdventureEventProcessor<T> processor) where T : class
