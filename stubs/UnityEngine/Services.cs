@@ -203,11 +203,12 @@ namespace UnityEngine.Purchasing
 	public static class UnityPurchasing
 	{
 		/// <summary>
-		/// Answers the listener at once with a controller over the configured products.
+		/// Answers the listener at once with a controller. No platform store is reached, so none of the
+		/// configured products is listed, priced or sold.
 		/// </summary>
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			var controller = new UnpaidStoreController(listener, builder.Products.Select(d => new Product(d)));
+			var controller = new UnpaidStoreController(listener, Enumerable.Empty<Product>());
 			listener.OnInitialized(controller, controller);
 		}
 	}

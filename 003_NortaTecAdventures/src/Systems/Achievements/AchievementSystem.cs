@@ -33,6 +33,7 @@ namespace NortaTec.Adventures.Systems.Achievements
             UserSignals.AttributeUpdated.AddListener(UserProfileAttributeUpdatedHandler);
             AchievementSignals.RequestAchievmentUnlock.AddListener(RequestAchievementUnlockHandler);
             AdventureSignals.AdventureStarted.AddListener(AdventureStartedHandler);
+            AdventureSignals.AdventureResumed.AddListener(AdventureStartedHandler);
             AdventureSignals.AdventureComplete.AddListener(AdventureCompletedHandler);
             CharacterSignals.AttributeUpdated.AddListener(CharacterAttributeUpdatedHandler);
             CharacterSignals.ItemsAquired.AddListener(CharacterItemsAquiredHandler);
