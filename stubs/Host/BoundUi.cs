@@ -113,7 +113,7 @@ namespace NortaTec.Host
             }
         }
 
-        private List<KeyValuePair<string, object>> Roots()
+        public List<KeyValuePair<string, object>> Roots()
         {
             var top = (m_application.Value as ApplicationViewModel)?.TopLevelView;
             var view = s_subViews.Select(n => Get(top, n)).FirstOrDefault(v => v != null);

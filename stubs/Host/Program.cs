@@ -90,7 +90,7 @@ namespace NortaTec.Host
         /// The objects of the scenes: the UI canvas with the dialog prefabs, the splash screen, the dice
         /// table, and the application object with the managers and, last, the start.
         /// </summary>
-        private static void BuildScene(out GameObject application, out GameObject canvas, out GameObject splash)
+        public static void BuildScene(out GameObject application, out GameObject canvas, out GameObject splash)
         {
             canvas = new GameObject("Canvas");
             var blockOverlay = Prefab("BlockOverlay");
