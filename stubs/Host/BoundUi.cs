@@ -141,6 +141,11 @@ namespace NortaTec.Host
                     Line(text, property.Name, value, indent, depth, viewModel && !s_subViews.Contains(property.Name));
                 }
             }
+            // Commands bound from public fields (e.g. the score screen's CloseScoreScreen).
+            foreach (var field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(Command)))
+            {
+                Line(text, field.Name, field.GetValue(target), indent, depth, false);
+            }
             foreach (var method in Methods(target))
             {
                 text.AppendLine(indent + "> " + method + "()");

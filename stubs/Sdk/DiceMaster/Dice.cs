@@ -82,7 +82,7 @@ namespace DiceMaster
     /// <summary>
     /// Throws the die on its object again; removes itself afterwards when autoDestroy is set.
     /// </summary>
-    public class Thrower : MonoBehaviour
+    public abstract class DiceTrigger : MonoBehaviour
     {
         public bool autoDestroy = true;
 
@@ -101,26 +101,12 @@ namespace DiceMaster
         }
     }
 
-    /// <summary>
-    /// Spins the die on its object again; removes itself afterwards when autoDestroy is set.
-    /// </summary>
-    public class Spinner : MonoBehaviour
+    public class Thrower : DiceTrigger
     {
-        public bool autoDestroy = true;
+    }
 
-        public void Trigger(object sender)
-        {
-            Dice dice = GetComponent<Dice>();
-            if (dice != null)
-            {
-                dice.Roll();
-            }
-
-            if (autoDestroy)
-            {
-                Destroy(this);
-            }
-        }
+    public class Spinner : DiceTrigger
+    {
     }
 
     public class DiceConfig : ScriptableObject
