@@ -112,6 +112,7 @@ public class StoreViewModel
                     ViewSignals.FloatValueText.Dispatch("HEARTS", bundleToPurchase.HeartsIncluded);
                 }
             }
+            Error = result.ErrorMessage;
         });
 	}
 

@@ -34,7 +34,20 @@ namespace UnityEngine
 
 		public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-		public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityEngineCache");
+		private static string s_temporaryCachePath = Path.Combine(Path.GetTempPath(), "UnityEngineCache");
+
+		/// <summary>
+		/// The folder for temporary files (created when read, as the engine keeps it).
+		/// </summary>
+		public static string temporaryCachePath
+		{
+			get
+			{
+				Directory.CreateDirectory(s_temporaryCachePath);
+				return s_temporaryCachePath;
+			}
+			set { s_temporaryCachePath = value; }
+		}
 
 		/// <summary>
 		/// The folder for saved data (created when read); setting it reloads PlayerPrefs from the new folder.

@@ -237,6 +237,11 @@ namespace UnityEngine
 				if (current is IEnumerator inner)
 				{
 					c.Stack.Push(inner);
+					if (inner is CustomYieldInstruction)
+					{
+						// As in the engine, a yielded instruction (e.g. a WWW already done) is asked from the next frame on.
+						return;
+					}
 					continue;
 				}
 				if (current is WaitForSeconds w)

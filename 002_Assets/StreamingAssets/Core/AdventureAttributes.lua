@@ -2,12 +2,12 @@
 -- Key must be unique; ValueType is Integer (default), Float or Flag (a Flag present is 1).
 
 -- Prime attributes (IpConfiguration PrimaryAttributes)
-defineAttribute{ Key = "STR", Name = "Strength", Description = "Raw power; adds above 12.", IsSelectable = true }
-defineAttribute{ Key = "CON", Name = "Constitution", Description = "Health; at 0 you are dead.", IsSelectable = true }
-defineAttribute{ Key = "DEX", Name = "Dexterity", Description = "Nimbleness; adds above 12.", IsSelectable = true }
-defineAttribute{ Key = "LK", Name = "Luck", Description = "Fortune; adds above 12.", IsSelectable = true }
-defineAttribute{ Key = "INT", Name = "Intelligence", Description = "Wits and learning.", IsSelectable = true }
-defineAttribute{ Key = "CHR", Name = "Charisma", Description = "Presence and charm.", IsSelectable = true }
+defineAttribute{ Key = "STR", Name = "Strength", Description = "Raw power; adds above 12.", FullDescription = "Strength is how much you can carry and how hard you hit; each point above 12 adds one to your combat adds.", IsSelectable = true }
+defineAttribute{ Key = "CON", Name = "Constitution", Description = "Health; at 0 you are dead.", FullDescription = "Constitution is how much damage you can take; when it falls to 0 you are dead.", IsSelectable = true }
+defineAttribute{ Key = "DEX", Name = "Dexterity", Description = "Nimbleness; adds above 12.", FullDescription = "Dexterity is your nimbleness and aim; each point above 12 adds one to your combat adds.", IsSelectable = true }
+defineAttribute{ Key = "LK", Name = "Luck", Description = "Fortune; adds above 12.", FullDescription = "Luck helps in every saving roll; each point above 12 adds one to your combat adds.", IsSelectable = true }
+defineAttribute{ Key = "INT", Name = "Intelligence", Description = "Wits and learning.", FullDescription = "Intelligence is your wits and learning, tested by riddles and magic.", IsSelectable = true }
+defineAttribute{ Key = "CHR", Name = "Charisma", Description = "Presence and charm.", FullDescription = "Charisma is your presence; it sways those you meet.", IsSelectable = true }
 
 -- Derived and progress values
 defineAttribute{ Key = "ADDS", Name = "Adds", Description = "Bonus added to every combat roll." }

@@ -21,5 +21,9 @@ character{
     { Name = "Rations", PluralName = "Rations", Attributes = { GPV = { Value = 1 }, QTY = { Value = 1 } } },
     { Name = "Gold", PluralName = "Gold", Attributes = { COIN = { Value = 1 }, GPV = { Value = 1 }, QTY = { Value = 25 } } },
   },
+  Vault = { Items = {
+    { Name = "Torch", PluralName = "Torches", Attributes = { GPV = { Value = 1 }, QTY = { Value = 1 } } },
+    { Name = "Silver Ring", PluralName = "Silver Rings", Attributes = { TREAS = { Value = 1 }, GPV = { Value = 15 }, QTY = { Value = 1 } } },
+  } },
   Tags = {},
 }

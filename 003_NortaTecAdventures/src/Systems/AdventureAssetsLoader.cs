@@ -197,7 +197,7 @@ namespace NortaTec.Adventures.Systems
         #region Background Verification
         private void BackgroundAdventureManifestVerified(CachedAssetInfo cachedAssetInfo)
         {
-            if(Adventure.SourceFileTimeStamp != cachedAssetInfo.LocalDateTime)
+            if(cachedAssetInfo.LocallyAvailable && Adventure.SourceFileTimeStamp != cachedAssetInfo.LocalDateTime)
             {
                 LoadAdventure(cachedAssetInfo.LocalPath);
             }

@@ -84,6 +84,7 @@ namespace Assets.ViewModels
             Provider.Register<ICharacterManager>(new CharacterManager());
 
             Provider.Register<IAdventureEngine>(new AdventureEngine());
+            AdventureLog = Provider.Get<IAdventureLogSystem>();
 
             Provider.Register<ICacheManager>(new CacheManager());
             Provider.Register<IAssetCache>(new AssetCache());

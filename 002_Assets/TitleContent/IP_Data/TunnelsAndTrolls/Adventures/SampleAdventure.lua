@@ -3,7 +3,7 @@
 -- Order matters: item{} and dMonster{} go to the next room{} or itemGenerator{}, roll tables to the
 -- next itemGenerator{}, and criteria (the ...Result{} calls) to the query{} or diceRoll{} they sit in.
 -- Survivor's path: yard (force the door) -> cellar (fight) -> vault -> tunnel -> daylight.
--- Death's path: yard (drink from the black bottle) -> dead.
+-- Deaths' paths: yard (drink from the black bottle, or wake the ogre and lose the fight) -> dead.
 
 adventure{
   Id = "SampleAdventure", IpId = "TunnelsAndTrolls", Name = "The Goblin Cellar",
@@ -39,11 +39,13 @@ itemGenerator{ Name = "Chest", NothingText = "The chest is empty.", SingleItemLi
   } } } }
 
 item{ Name = "Lantern", PluralName = "Lanterns", Description = "Dented but whole.", Attributes = { GPV = { Value = 5 }, QTY = { Value = 1 } } }
+dMonster{ Name = "Ogre", PluralName = "Ogres", Description = "Huge, asleep and best left so.",
+  Attributes = { CON = { Value = 500 }, DICE = { Value = 4 }, ADDS = { Value = 20 }, QTY = { Value = 1 } } }
 room{ Id = "yard", Name = "The Inn Yard",
-  Description = "{player:Name} stands in the weedy yard of a burnt-out inn. A cellar door sags on its hinges; a black bottle glints in the rubble.",
+  Description = "{player:Name} stands in the weedy yard of a burnt-out inn. A cellar door sags on its hinges; a black bottle glints in the rubble and an ogre snores by the well.",
   VisitedDescription = "The yard again. The cellar door waits.",
   EventGroups = { Room = { Events = {
-    displayGroup{ Id = 1, DisplayIds = { 2, 6, 10 } },
+    displayGroup{ Id = 1, DisplayIds = { 2, 6, 10, 14 } },
     choice{ Id = 2, Name = "Search the rubble", NextEventId = 3 },
     aquireItem{ Id = 3, From = "room", Target = "player", ItemName = "Lantern", NextEventId = 4 },
     setTag{ Id = 4, Target = "player", Key = "Light", Value = "lantern", NextEventId = 5 },
@@ -56,6 +58,7 @@ room{ Id = "yard", Name = "The Inn Yard",
     modifyAttribute{ Id = 11, Target = "player", Attribute = "CON", Amount = 100, Mode = "Subtract", NextEventId = 12 },
     deadCheck{ Id = 12, Target = "player", AliveEventId = 1, DeadEventId = 13 },
     gotoRoom{ Id = 13, Name = "Collapse", RoomId = "dead", InputRequired = false },
+    combat{ Id = 14, Name = "Wake the ogre", SuccessEventId = 1, FailEventId = 13 },
   } } } }
 
 dMonster{ Name = "Goblin", PluralName = "Goblins", Description = "Small, green and cross.",
