@@ -25,7 +25,7 @@ namespace NortaTec.Host
     public class BoundUi
     {
         private static readonly string[] s_subViews = { "DetailsView", "CurrentViewModel", "CurrentRoomViewModel", "ContentOverlay" };
-        private static readonly string[] s_labels = { "Name", "Title", "Label", "Text", "DisplayName", "Data" };
+        private static readonly string[] s_labels = { "Name", "Title", "Label", "Text", "DisplayName", "Data", "FullButtonText", "FileName" };
 
         private readonly TextWriter m_screen;
         private readonly BindingContext m_application;
@@ -50,6 +50,7 @@ namespace NortaTec.Host
         public void Help()
         {
             m_screen.WriteLine("Type: <path> to run a command or method or show a value (AdventureCatalogs[0].Select, Header.BackCommand),");
+            m_screen.WriteLine("  <path>(<arguments>) to call a method with arguments (PlaySound(Goblins), AssignAttributes[1].TransferAssignedAttribute(12)),");
             m_screen.WriteLine("  <path> = <value> to set a property (Character.Name = Ayla), show [path], open <ViewModel>, close,");
             m_screen.WriteLine("  pick <file> (the file an open-file panel answers), help, quit. Paths start at the open dialog, then");
             m_screen.WriteLine("  the opened scene view, overlay, view and top; a prefix dialog. scene. overlay. view. top. picks one.");
@@ -148,7 +149,7 @@ namespace NortaTec.Host
             }
             foreach (var method in Methods(target))
             {
-                text.AppendLine(indent + "> " + method + "()");
+                text.AppendLine(indent + "> " + Signature(method));
             }
         }
 
@@ -182,17 +183,36 @@ namespace NortaTec.Host
             {
                 return " (each a command)";
             }
-            var actions = item.GetType().GetProperties().Where(p => p.PropertyType == typeof(Command)).Select(p => p.Name).Concat(Methods(item)).ToList();
+            var actions = item.GetType().GetProperties().Where(p => p.PropertyType == typeof(Command)).Select(p => p.Name).Concat(Methods(item).Select(m => m.GetParameters().Length == 0 ? m.Name : Signature(m))).ToList();
             return actions.Count == 0 ? string.Empty : " (each: " + string.Join(", ", actions) + ")";
         }
 
-        private static IEnumerable<string> Methods(object target)
+        /// <summary>
+        /// The view model's methods that a typed line can call: those whose arguments are plain values.
+        /// </summary>
+        private static IEnumerable<MethodInfo> Methods(object target)
         {
             return target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .Where(m => !m.IsSpecialName && m.GetParameters().Length == 0 && !m.ContainsGenericParameters
+                .Where(m => !m.IsSpecialName && Callable(m) && !m.ContainsGenericParameters
                     && m.DeclaringType.Assembly == typeof(ApplicationViewModel).Assembly
                     && m.Name != "NavigatedTo" && m.Name != "NavigatedAway" && m.Name != "Dispose")
-                .Select(m => m.Name).Distinct();
+                .GroupBy(Signature).Select(g => g.First());
+        }
+
+        private static bool Callable(MethodInfo method)
+        {
+            return method.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsEnum || p.ParameterType.IsPrimitive || p.ParameterType == typeof(decimal));
+        }
+
+        private static string Signature(MethodInfo method)
+        {
+            return method.Name + "(" + string.Join(", ", method.GetParameters().Select(p => p.ParameterType.Name + " " + p.Name)) + ")";
+        }
+
+        private static object Parse(string text, Type type)
+        {
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            return type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
         private static bool IsPlain(object value)
@@ -294,6 +314,15 @@ namespace NortaTec.Host
 
         private void Run(string path)
         {
+            // Arguments in brackets after a method's name: PlaySound(Goblins), TransferAssignedAttribute(12).
+            var arguments = new string[0];
+            var open = path.IndexOf('(');
+            if (open > 0 && path.EndsWith(")"))
+            {
+                var inner = path.Substring(open + 1, path.Length - open - 2).Trim();
+                arguments = inner.Length == 0 ? arguments : inner.Split(',').Select(a => a.Trim().Trim('"')).ToArray();
+                path = path.Substring(0, open).Trim();
+            }
             var root = Roots().FirstOrDefault(r => r.Key == path).Value;
             object owner = null;
             string member = null;
@@ -302,14 +331,20 @@ namespace NortaTec.Host
                 m_screen.WriteLine("No such path: " + path);
                 return;
             }
-            var method = root == null && !member.Contains("[") ? owner.GetType().GetMethod(member, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null) : null;
+            var method = root == null && !member.Contains("[") ? owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == arguments.Length && Callable(m)) : null;
             if (method != null)
             {
-                var result = method.Invoke(owner, null);
+                var result = method.Invoke(owner, method.GetParameters().Select((p, i) => Parse(arguments[i], p.ParameterType)).ToArray());
                 if (result != null)
                 {
                     m_screen.WriteLine(Short(result));
                 }
+                return;
+            }
+            if (arguments.Length > 0)
+            {
+                m_screen.WriteLine("No method " + path + " with " + arguments.Length + " plain argument(s)");
                 return;
             }
             var value = root ?? Step(owner, member);
@@ -339,8 +374,7 @@ namespace NortaTec.Host
                 m_screen.WriteLine("No property to set: " + path);
                 return;
             }
-            var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-            property.SetValue(owner, type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture));
+            property.SetValue(owner, Parse(text, property.PropertyType));
         }
 
         /// <summary>

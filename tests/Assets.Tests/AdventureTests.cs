@@ -5,6 +5,7 @@ using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.ChooseAdventure;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Systems.Achievements;
+using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Core.Services;
 using SimpleBind.EventBinding;
 using Xunit;
@@ -149,6 +150,36 @@ namespace Assets.Tests
 
             m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
             Assert.True(LogIsCompleted());
+        }
+
+        [Fact]
+        public void AttributesModifiedInAnAdventureOfferThePointsAsTheyStandAndSpendThemOnce()
+        {
+            Start("Play Adventure");
+            var character = m_game.Do(() => Provider.Get<IAdventureRunnerSystem>().CurrentAdventure.Character);
+            m_game.Run("CharacterStats.ShowFullDetails");
+            m_game.Run("ShowUpgradeAttributes");
+            var modify = (ModifyAttributesViewModel)View;
+            var cheapest = m_game.Do(() => modify.Attributes.ToList().FindIndex(a => a.Cost == modify.Attributes.Min(m => m.Cost)));
+            var cost = m_game.Do(() => modify.Attributes[cheapest].Cost);
+            m_game.Run("Header.BackCommand");
+
+            // Points earned since the adventure began, as a saving roll awards them.
+            m_game.Do(() => character.ModifyBaseAttribute("AP", cost));
+            var points = m_game.Do(() => character.GetAttributeValueOrZero("AP"));
+            m_game.Run("ShowUpgradeAttributes");
+            Assert.Equal(points, m_game.Do(() => modify.CurrentAP));
+            m_game.Run("Attributes[" + cheapest + "].IncreaseCommand");
+            m_game.Run("CommitAttributes");
+            m_game.Run("Header.BackCommand");
+            m_game.Run("ShowUpgradeAttributes");
+            Assert.Equal(points - cost, m_game.Do(() => modify.CurrentAP));
+
+            m_game.Run("Header.BackCommand");
+            m_game.Run("Header.BackCommand");
+            m_game.Run("Options.AbandonAdventure");
+            m_game.Run("YesCommand");
+            m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
         }
 
         [Fact]

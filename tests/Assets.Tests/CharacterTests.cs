@@ -8,6 +8,7 @@ using Assets.ViewModels.CharacterCreation;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.ExistingCharacters;
 using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Core.Services;
 using Xunit;
@@ -173,6 +174,39 @@ namespace Assets.Tests
 
             Assert.DoesNotContain(m_game.Do(() => list.AvailableCharacters.ToList()), r => r.Data.Guid == character.Guid);
             Assert.False(File.Exists(Path.Combine(m_game.DataFolder, "Characters", character.Guid + ".lua")));
+            m_game.Run("Header.BackCommand");
+            Until<ChooseAdventureViewModel>();
+            Select(before);
+        }
+
+        [Fact]
+        public void ResetCharactersAreListedAtOnceAndASaveBringsNoOldOneBack()
+        {
+            var before = Selected;
+            var created = Create("Forgotten");
+            m_game.Run("ShowSetting");
+            m_game.Run("AdvancedSettings");
+            m_game.Run("ResetAllCharacters");
+            m_game.Run("Back");
+            m_game.Run("Header.BackCommand");
+            Until<ChooseAdventureViewModel>();
+
+            var list = OpenList();
+            var files = m_game.Do(() => Provider.Get<IDataPersistanceSystem>().LoadAllCharacters().Select(c => c.Guid).OrderBy(g => g).ToList());
+            Assert.Equal(files, m_game.Do(() => list.AvailableCharacters.Select(r => r.Data.Guid).OrderBy(g => g).ToList()));
+            // Out of an adventure, going back from a character's details saves it.
+            m_game.Run("AvailableCharacters[0].ShowDetails");
+            Until<OutOfAdventureCharacterDetailsViewModel>();
+            m_game.Run("Header.BackCommand");
+            Until<ExistingCharactersViewModel>();
+            Assert.DoesNotContain(m_game.Do(() => Provider.Get<IDataPersistanceSystem>().LoadAllCharacters()), c => c.Guid == created.Guid);
+
+            // The title's default characters come back at the next start; the test restores them as it does.
+            m_game.Do(() =>
+            {
+                Provider.Get<IDataPersistanceSystem>().VerifyIpDefaultCharacters(Provider.Get<ICacheManager>().GetIpDataCachePath(ApplicationViewModel.IpId, AssetType.DefaultCharacter));
+                Provider.Get<ICharacterManager>().ReloadAllCharacters();
+            });
             m_game.Run("Header.BackCommand");
             Until<ChooseAdventureViewModel>();
             Select(before);

@@ -29,7 +29,7 @@ namespace Assets.Tests
     [Collection("Game")]
     public class SharedAdventureTests
     {
-        const string AdminEmail = "admin@tunnelsandtrolls.test";
+        const string AdminEmail = "admin@nortatec.test";
         readonly Game m_game;
 
         [ModuleInitializer]
@@ -49,7 +49,7 @@ namespace Assets.Tests
         {
             var lua = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "TitleContent/IP_Data/TunnelsAndTrolls/Adventures/SampleAdventure.lua"))
                 .Replace("Id = \"SampleAdventure\"", "Id = \"SharedCellar\"");
-            var index = new PlayerAdventureIndex { Id = "SharedCellar", Name = "The Shared Cellar", IpId = ApplicationViewModel.IpId, Author = "The Sample Guild", FileExtention = "lua" };
+            var index = new PlayerAdventureIndex { Id = "SharedCellar", Name = "The Shared Cellar", IpId = ApplicationViewModel.IpId, Author = "The Sample Guild", FileExtention = "lua", CoverImage = "ip:SampleAdventure.png", TitleImage = "ip:SampleAdventure.png" };
             var published = new TaskCompletionSource<CallbackResponse<PlayerAdventureIndex>>();
             Provider.Get<SharedAdventuresManager>().InsertPlayerAdventure(index, Encoding.UTF8.GetBytes(lua), published.SetResult);
             Assert.True(published.Task.Wait(TimeSpan.FromSeconds(60)), "no answer from storage");

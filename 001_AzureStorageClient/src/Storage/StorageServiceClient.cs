@@ -5,7 +5,7 @@ using System.Net;
 namespace AzureStorageClient.Storage
 {
     /// <summary>
-    /// Storage account settings and request building: every request gets the SAS token, x-ms-version and x-ms-date.
+    /// Storage account settings and request building: every request gets the SAS token, x-ms-version, x-ms-date and the authentication token, if one is set.
     /// </summary>
     public class StorageServiceClient<TWrapper> : IStorageServiceClient where TWrapper : IWebRequestWrapper, new()
     {
@@ -64,6 +64,8 @@ namespace AzureStorageClient.Storage
             webRequest.Proxy = WebProxy;
             webRequest.AddHeader("x-ms-version", Version);
             webRequest.AddHeader("x-ms-date", DateTime.UtcNow.ToString("R"));
+            if (!string.IsNullOrEmpty(AuthenticationToken))
+                webRequest.AddHeader("Authorization", AuthenticationToken);
             return webRequest;
         }
 

@@ -181,6 +181,7 @@ namespace Assets.ViewModels.AdventureRunner
                 m_viewModelStack.Push(CurrentRoomViewModel);
             }
 
+            m_modifyAttributesViewModel.Initialize(context);
             CurrentRoomViewModel = m_modifyAttributesViewModel;
         }
 

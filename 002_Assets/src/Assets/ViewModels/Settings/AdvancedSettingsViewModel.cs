@@ -2,6 +2,7 @@ using Assets.Signals;
 using Assets.ViewModels.Dialogs;
 
 using NortaTec.Adventures.Data.AdventureSignals;
+using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Settings;
 using NortaTec.Adventures.Signals;
@@ -59,6 +60,7 @@ namespace Assets.ViewModels.Settings
 			var result = Provider.Get<IDataPersistanceSystem>().ResetAllCharacters(deleteLocalCharacters);
 			if (result)
 			{
+				Provider.Get<ICharacterManager>().ReloadAllCharacters();
 				UserSignals.AllCharactersReset.Dispatch(deleteLocalCharacters);
 				ResetCharactersEnabled = false;
 			}
