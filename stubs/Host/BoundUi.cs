@@ -25,7 +25,7 @@ namespace NortaTec.Host
     public class BoundUi
     {
         private static readonly string[] s_subViews = { "DetailsView", "CurrentViewModel", "CurrentRoomViewModel", "ContentOverlay" };
-        private static readonly string[] s_labels = { "Name", "Title", "Label", "Text", "DisplayName", "Data", "FullButtonText", "FileName" };
+        private static readonly string[] s_labels = { "Name", "Title", "Label", "Text", "DisplayName", "Data", "FullButtonText", "FileName", "Key" };
 
         private readonly TextWriter m_screen;
         private readonly BindingContext m_application;

@@ -191,8 +191,9 @@ namespace Assets.Tests
             m_game.Run("Header.BackCommand");
             Until<ChooseAdventureViewModel>();
 
-            var list = OpenList();
             var files = m_game.Do(() => Provider.Get<IDataPersistanceSystem>().LoadAllCharacters().Select(c => c.Guid).OrderBy(g => g).ToList());
+            Assert.Contains(Selected, files);
+            var list = OpenList();
             Assert.Equal(files, m_game.Do(() => list.AvailableCharacters.Select(r => r.Data.Guid).OrderBy(g => g).ToList()));
             // Out of an adventure, going back from a character's details saves it.
             m_game.Run("AvailableCharacters[0].ShowDetails");

@@ -61,6 +61,7 @@ namespace Assets.ViewModels.Settings
 			if (result)
 			{
 				Provider.Get<ICharacterManager>().ReloadAllCharacters();
+				UserSignals.SelectedCharacterChanged.Dispatch(Guid.Empty);
 				UserSignals.AllCharactersReset.Dispatch(deleteLocalCharacters);
 				ResetCharactersEnabled = false;
 			}
