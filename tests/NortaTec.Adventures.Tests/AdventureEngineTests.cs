@@ -9,6 +9,7 @@ using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems;
+using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
@@ -248,6 +249,63 @@ itemGenerator{ Name = ""Treasure"", NothingText = ""Nothing."", ContinueText = "
 
             Assert.Equal(10, context.Character.GetQuantityOfItem("Gold"));
             Assert.Equal(3, context.CurrentEvent.Id);
+        }
+
+        [Fact]
+        public void HeroWhoDiesOnTheWayWithoutADeadRoomEndsTheAdventureWithoutEnteringTheNextRoom()
+        {
+            var character = NewCharacter(10);
+            var context = Start(@"
+room{ Id = ""start"", Name = ""Bridge"", EventGroups = { Room = { Events = {
+    choice{ Id = 1, Name = ""Cross"", NextEventId = 2 },
+    modifyAttribute{ Id = 2, Target = ""player"", Attribute = ""CON"", Amount = -10, NextEventId = 3 },
+    gotoRoom{ Id = 3, Name = ""Walk on"", RoomId = ""end"", InputRequired = false } } } } }
+room{ Id = ""end"", Name = ""Far side"", EventGroups = { Room = { Events = {
+    choice{ Id = 1, Name = ""Rest"", NextEventId = 1 } } } } }
+", character);
+            context.Adventure.Tags["DefaultDeadRoomId"] = "graveyard";
+
+            context.ProcessCurrentEvent();
+
+            Assert.Null(Provider.Get<IAdventureRunnerSystem>().CurrentAdventure);
+            Assert.Single(m_scores);
+            Assert.Equal("start", context.CurrentRoom.Id);
+        }
+
+        [Fact]
+        public void ItemTakenFromAnUnknownSourceIsSkippedAndTheAdventureGoesOn()
+        {
+            var character = NewCharacter(10);
+            var context = Start(@"
+room{ Id = ""start"", Name = ""Hall"", EventGroups = { Room = { Events = {
+    choice{ Id = 1, Name = ""Search"", NextEventId = 2 },
+    aquireItem{ Id = 2, From = ""chest"", Target = ""player"", ItemName = ""Gold"", NextEventId = 3 },
+    choice{ Id = 3, Name = ""Leave"", NextEventId = 1 } } } } }
+", character);
+
+            context.ProcessCurrentEvent();
+
+            Assert.Equal(3, context.CurrentEvent.Id);
+        }
+
+        [Fact]
+        public void TextNamingAMissingTagInANestedExpressionShowsNothingForIt()
+        {
+            var context = Start(@"
+room{ Id = ""start"", Name = ""Hall"", EventGroups = { Room = { Events = {
+    choice{ Id = 1, Name = ""Wait"", NextEventId = 1 } } } } }
+", NewCharacter(10));
+
+            Assert.Equal("You draw .", AdventureExpression.EvaluateStringReplace("You draw {ByName({player:T(\"Weapon\")})}.", context));
+        }
+
+        [Fact]
+        public void ResetProfileIsTheOneServedToOtherSystems()
+        {
+            var users = Provider.Get<IUserSystem>();
+            users.ResetUserProfile();
+
+            Assert.Same(users.CurrentUserProfile, Provider.Get<UserProfile>());
         }
 
         [Theory]

@@ -80,7 +80,7 @@ namespace NortaTec.Adventures.AdventureEvents
                 Console.WriteLine("Invalid Target: " + adventureEvent.Target);
             }
 
-            if(acquireItemsResult != null && !acquireItemsResult.NotAcquiredItems.Any())
+            if(acquireItemsResult == null || !acquireItemsResult.NotAcquiredItems.Any())
             {
                 return CompleteProcess(adventureEvent, context);
             }

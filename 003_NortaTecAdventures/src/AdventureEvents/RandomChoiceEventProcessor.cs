@@ -14,9 +14,11 @@ namespace NortaTec.Adventures.AdventureEvents
 {
     public class RandomChoiceEventProcessor : AdventureEventProcessor<RandomChoiceEvent>
     {
+        private static readonly Random m_random = new Random();
+
         public override IAdventureEventResult Process(RandomChoiceEvent adventureChoiceEvent, IAdventureContext context)
         {
-            var randomIndex = new Random().Next(0, adventureChoiceEvent.EventIds.Count);
+            var randomIndex = m_random.Next(0, adventureChoiceEvent.EventIds.Count);
             var nextEventId = adventureChoiceEvent.EventIds[randomIndex];
             var result = new RandomChoiceEventResult()
             {

@@ -136,7 +136,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
             {
                 return ValueNode == null 
                     ? Value?.ToString()
-                    : ValueNode.Execute(adventure).ToString();
+                    : ValueNode.Execute(adventure)?.ToString();
             }
         }
         
@@ -240,7 +240,10 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 
             protected override object CalculateOutput(IAdventureContext adventure)
             {
-                var text = ValueAsString(adventure).Trim('\"');
+                var text = ValueAsString(adventure)?.Trim('\"');
+                if (text == null)
+                    return null;
+
                 var funcEnd = text.IndexOfAny(new[] { '(' });
                 var param = funcEnd >= 0 ? text.Substring(funcEnd + 1, text.Length - 2 - funcEnd).Trim('\"') : text;
                 var i = Math.Abs(int.Parse(param));
@@ -263,7 +266,10 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
         {
             protected override object CalculateOutput(IAdventureContext adventure)
             {
-                var text = ValueAsString(adventure).Trim('\"');
+                var text = ValueAsString(adventure)?.Trim('\"');
+                if (text == null)
+                    return null;
+
                 var funcEnd = text.IndexOfAny(new[] { '(' });
                 var name = funcEnd >= 0 ? text.Substring(funcEnd + 1, text.Length - 2 - funcEnd).Trim('\"') : text;
                 var obj = Input as AdventureObject;

@@ -482,10 +482,16 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                 if (Adventure.Tags.TryGetValue("DefaultDeadRoomId", out defaultDeadRoomId))
                 {
                     if (!m_rooms.TryGetValue(defaultDeadRoomId, out newRoom))
+                    {
                         AdventureCompleted();
+                        return;
+                    }
                 }
                 else
+                {
                     AdventureCompleted();
+                    return;
+                }
             }
 
             CurrentRoom = newRoom;

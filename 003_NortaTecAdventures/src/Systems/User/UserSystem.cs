@@ -27,6 +27,7 @@ namespace NortaTec.Adventures.Systems.User
         public void ResetUserProfile()
         {
             CurrentUserProfile = new UserProfile();
+            Provider.Register<UserProfile>(CurrentUserProfile);
 
             if (SaveUserProfile())
             {
