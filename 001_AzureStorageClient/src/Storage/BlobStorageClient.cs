@@ -98,11 +98,19 @@ namespace AzureStorageClient.Storage
 
             m_storageService.BuildStorageWebRequest(url, Shared.HttpMethod.Get).GetResponseAsync<CallbackResponse<byte[]>>((response, result) =>
             {
-                if (result.Status == CallBackResult.Success)
+                try
                 {
-                    result.Result = Utilities.ReadAllBytes(response.GetResponseStream());
+                    if (result.Status == CallBackResult.Success)
+                    {
+                        result.Result = Utilities.ReadAllBytes(response.GetResponseStream());
+                    }
                 }
-
+                catch (Exception ex)
+                {
+                    result.Exception = ex;
+                    result.Status = CallBackResult.Failure;
+                }
+                response.TryClose();
                 callback(result);
             });
         }

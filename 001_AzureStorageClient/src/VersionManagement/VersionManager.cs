@@ -50,9 +50,12 @@ namespace AzureStorageClient.VersionManagement
 
                 if (response.Status != CallBackResult.Success)
                 {
-                    Trace.TraceError("Unable to Create Index Table: " + m_config.IndexTableName, response.Exception);
+                    Trace.TraceError("Unable to Create Index Table: {0} {1}", m_config.IndexTableName, response.Exception);
                 }
-                Trace.TraceInformation("Index Table Verified: " + m_config.IndexTableName);
+                else
+                {
+                    Trace.TraceInformation("Index Table Verified: " + m_config.IndexTableName);
+                }
             });
         }
 
