@@ -3,7 +3,9 @@ using System.Linq;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.ChooseAdventure;
+using Assets.ViewModels.Dialogs;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
+using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.Achievements;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Core.Services;
@@ -180,6 +182,19 @@ namespace Assets.Tests
             m_game.Run("Options.AbandonAdventure");
             m_game.Run("YesCommand");
             m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
+        }
+
+        [Fact]
+        public void AnAdventureThatCannotBeDownloadedShowsTheErrorAndTheLibrary()
+        {
+            var character = m_game.Do(() => Library.SelectedCharacter);
+            // Played as the details' Play button does, for an adventure the title's content does not hold.
+            m_game.Do(() => NavigationSignals.StartNewAdventureAttemptByIpAndId.Dispatch(ApplicationViewModel.IpId, "LostAdventure", character));
+
+            m_game.Until(() => m_game.View("dialog") is OkDialogViewModel);
+            Assert.Contains("Content not found", m_game.Do(() => ((OkDialogViewModel)m_game.View("dialog")).Text));
+            m_game.Run("dialog.OkCommand");
+            m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel && m_game.View("dialog") == null);
         }
 
         [Fact]

@@ -118,6 +118,12 @@ namespace NortaTec.Adventures.Systems
 
                 BlockingVerifyAdventureAssets();
             }
+            else
+            {
+                ProgressIndicatorSignals.CompleteProgress.Dispatch(cachedAssetInfo);
+
+                m_callback.TryExecute(new ActionAttemptResult<Adventure>() { Success = false, ErrorMessage = cachedAssetInfo.ErrorMessage, Data = Adventure });
+            }
         }
 
         private void BlockingVerifyAdventureAssets()
