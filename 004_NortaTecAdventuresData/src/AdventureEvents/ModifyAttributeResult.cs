@@ -30,9 +30,11 @@ namespace NortaTec.Adventures.Data.AdventureEvents
             Target = adventureEvent.Target;
             TargetId = adventureEvent.TargetId;
             Attribute = adventureEvent.Attribute;
+            Amount = adventureEvent.Amount;
             AmountTarget = adventureEvent.AmountTarget;
             AmountTargetId = adventureEvent.AmountTargetId;
             AmountAttribute = adventureEvent.AmountAttribute;
+            Mode = adventureEvent.Mode;
         }
     }
 }

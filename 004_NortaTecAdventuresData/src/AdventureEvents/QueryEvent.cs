@@ -28,6 +28,7 @@ namespace NortaTec.Adventures.Data.AdventureEvents
                 Target = Target,
                 TargetExp = TargetExp,
                 Attribute = Attribute,
+                NextEventId = NextEventId,
                 Criteria = Criteria.ToList(),
                 DefaultNextEventId = DefaultNextEventId
             };

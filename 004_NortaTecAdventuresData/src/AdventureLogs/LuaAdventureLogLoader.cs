@@ -29,7 +29,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
                                       LogFilePath = filename
                                   };
 
-            m_logEntries.Clear();
+            m_logEntries = new List<IAdventureLogEntry>();
             var script = new Script();
 
             //Register Types

@@ -164,6 +164,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 IsLocked = IsLocked,
                 DisplayIndex = DisplayIndex,
                 Id = Id + "_clone",
+                IpId = IpId,
                 Name = Name + "(clone)",
                 Description = Description,
                 CoverImage = CoverImage,
@@ -173,6 +174,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 AdditionalHeader = AdditionalHeader,
                 AdditionalInfo = AdditionalInfo,
                 Author = Author,
+                SoundStateKey = SoundStateKey,
                 AdditionalSoundBanks = AdditionalSoundBanks != null ? AdditionalSoundBanks.ToList() : new List<string>(),
                 BardsFolderPath = BardsFolderPath,
                 Global = Global != null ? Global.Clone() : new AdventureObject(),
@@ -206,7 +208,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             diceRollEvent.RollConfiguration.RollType = AdventureEnums.RollType.Standard;
             diceRollEvent.Target = "Generator";
             diceRollEvent.Attribute = "MonsterId";
-            diceRollEvent.NextEventId = 2;
+            diceRollEvent.NextEventId = 3;
             events.Add(diceRollEvent);
 
             var lookupEvent = new NortaTec.Adventures.Data.AdventureEvents.SetTagFromLookupEvent();

@@ -16,6 +16,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
         {
             return new AdventureModifier
             {
+                BaseKey = BaseKey,
                 TargetKey = TargetKey,
                 Amount = Amount,
                 Mode = Mode

@@ -38,6 +38,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
             var clone = new Room
             {
                 Id = Id,
+                RoomTypeId = RoomTypeId,
+                DisplayIndex = DisplayIndex,
                 VisitedDescription = VisitedDescription,
                 VisitedImagePath = VisitedImagePath,
                 SoundFxKey = SoundFxKey,

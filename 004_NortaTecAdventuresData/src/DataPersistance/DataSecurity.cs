@@ -30,10 +30,10 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         public DataSecurityType IsFileSecure(string path)
         {
-            var fileBegin = new byte[m_preambleBytes.Length];
+            var fileBegin = new byte[m_preambleSplitFileBytes.Length];
             using (var stream = File.Open(path, FileMode.Open))
             {
-                stream.Read(fileBegin, 0, m_preambleBytes.Length);
+                stream.Read(fileBegin, 0, m_preambleSplitFileBytes.Length);
                 return IsByteArraySecure(fileBegin);
             }
         }

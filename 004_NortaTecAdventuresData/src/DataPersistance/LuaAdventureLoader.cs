@@ -78,6 +78,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                Adventure = null;
             }
 
             return Adventure;
@@ -174,6 +175,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
             {
                 var roomId = luaTable.Table.Get("Id").String;
                 Console.WriteLine("RoomId = " + roomId + "\n" + e.ToString());
+                throw;
             }
             m_temporaryEvents.Clear();
             m_temporaryObjects.Clear();
@@ -277,7 +279,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
             m_dataLoader.SaveStringToFile(fullAdventurePath, sb.ToString());
 
-            return false;
+            return true;
         }
     }
 }

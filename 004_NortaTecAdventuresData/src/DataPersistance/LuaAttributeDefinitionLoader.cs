@@ -9,7 +9,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 {
     public class LuaAttributeDefinitionLoader
     {
-        private readonly Dictionary<string, AdventureAttributeDefinition> m_adventureAttributeDefinitions = new Dictionary<string, AdventureAttributeDefinition>();
+        private Dictionary<string, AdventureAttributeDefinition> m_adventureAttributeDefinitions = new Dictionary<string, AdventureAttributeDefinition>();
         private readonly IDataLoader m_dataLoader;
         private readonly IObjectToStringMapping m_objectToStringMapping;
 
@@ -21,7 +21,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         public Dictionary<string, AdventureAttributeDefinition> Load(string filename)
         {
-            m_adventureAttributeDefinitions.Clear();
+            m_adventureAttributeDefinitions = new Dictionary<string, AdventureAttributeDefinition>();
             var script = new Script();
 
             script.Globals["defineAttribute"] = new Action<DynValue>(DefineAttribute);
