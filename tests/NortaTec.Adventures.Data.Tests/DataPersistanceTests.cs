@@ -168,5 +168,71 @@ room{ Id = ""end"", Name = ""Daylight"", EventGroups = { Room = { Events = {
 			Assert.Null(logSystem.GetAdventureLog("broken", CharacterGuid, true));
 			Assert.Single(Directory.GetFiles(inProgress, "Error_" + CharacterGuid + "_broken_*.lua"));
 		}
+
+		[Fact]
+		public void BrokenAdventureLoadsAsNullAndSavedOneReportsSuccess()
+		{
+			var system = CreateSystem(false);
+			var path = Path.Combine(m_root, "twice.lua");
+			File.WriteAllText(path, @"
+adventure{ Id = ""twice"", Name = ""Two Cellars"" }
+room{ Id = ""cellar"", Name = ""Cellar"" }
+room{ Id = ""cellar"", Name = ""Other Cellar"" }
+");
+			var mapping = new LuaObjectToStringMapping();
+			mapping.RegisterType<Adventure>("adventure");
+			var loader = new LuaAdventureLoader(new FileSystemDataLoader(), mapping);
+
+			Assert.Null(system.LoadAdventure(path));
+			Assert.True(loader.SaveAdventure(new Adventure { Id = "saved", Rooms = new System.Collections.Generic.Dictionary<string, Room>() }, Path.Combine(m_root, "saved.lua")));
+		}
+
+		[Fact]
+		public void LogLoaderKeepsAnEarlierLogWhenLoadingAnother()
+		{
+			Directory.CreateDirectory(m_root);
+			File.WriteAllText(Path.Combine(m_root, "first.lua"), @"adventureLogHeader{ AdventureId = ""first"" } choice{ EventId = 3 }");
+			File.WriteAllText(Path.Combine(m_root, "second.lua"), @"adventureLogHeader{ AdventureId = ""second"" }");
+			var loader = new LuaAdventureLogLoader(new FileSystemDataLoader());
+
+			var first = loader.LoadAdventureLog(Path.Combine(m_root, "first.lua"));
+			loader.LoadAdventureLog(Path.Combine(m_root, "second.lua"));
+
+			Assert.Equal(3, ((ChoiceEventResult)first.Entries.Single()).EventId);
+		}
+
+		[Fact]
+		public void SplitFileIsSeenAsSplit()
+		{
+			var security = new DataSecurity();
+			var path = Path.Combine(m_root, "split.lua");
+			Directory.CreateDirectory(m_root);
+			File.WriteAllBytes(path, security.WritePartial("room{ Id = \"cellar\" }"));
+
+			Assert.Equal(DataSecurityType.SecureSplit, security.IsFileSecure(path));
+		}
+
+		[Fact]
+		public void RoomCloneKeepsTypeIndexAndModifierBase()
+		{
+			var room = new Room { Id = "cellar", RoomTypeId = 2, DisplayIndex = 3 };
+			room.Modifiers.Add("STR", new System.Collections.Generic.List<AdventureModifier> { new AdventureModifier { BaseKey = "CON", TargetKey = "STR", Amount = 1 } });
+
+			var clone = room.CloneRoom();
+
+			Assert.Equal(2, clone.RoomTypeId);
+			Assert.Equal(3, clone.DisplayIndex);
+			Assert.Equal("CON", clone.Modifiers["STR"].Single().BaseKey);
+		}
+
+		[Fact]
+		public void EventGroupBuiltFromEventsWithoutIdsStartsAtTheFirst()
+		{
+			var first = new ChoiceEvent();
+			var group = new AdventureEventGroup(new System.Collections.Generic.List<AdventureEvent> { first, new ChoiceEvent() });
+
+			Assert.Equal(1, first.Id);
+			Assert.Same(first, group.CurrentAdventureEvent);
+		}
 	}
 }
