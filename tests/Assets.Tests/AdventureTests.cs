@@ -185,16 +185,22 @@ namespace Assets.Tests
         }
 
         [Fact]
-        public void AnAdventureThatCannotBeDownloadedShowsTheErrorAndTheLibrary()
+        public void AnAdventureThatCannotBeDownloadedOrReadShowsTheErrorAndTheLibrary()
         {
             var character = m_game.Do(() => Library.SelectedCharacter);
-            // Played as the details' Play button does, for an adventure the title's content does not hold.
-            m_game.Do(() => NavigationSignals.StartNewAdventureAttemptByIpAndId.Dispatch(ApplicationViewModel.IpId, "LostAdventure", character));
+            // Played as the details' Play button does, for an adventure the title's content does not hold,
+            // then for one whose downloaded file is broken.
+            var folder = Directory.CreateDirectory(Path.Combine(m_game.DataFolder, "IP_Data", ApplicationViewModel.IpId, "Adventures"));
+            File.WriteAllText(Path.Combine(folder.FullName, "BrokenAdventure.lua"), "adventure{");
+            foreach (var failure in new[] { new[] { "LostAdventure", "Content not found" }, new[] { "BrokenAdventure", "Failed to load AdventureCacheAssetGroup" } })
+            {
+                m_game.Do(() => NavigationSignals.StartNewAdventureAttemptByIpAndId.Dispatch(ApplicationViewModel.IpId, failure[0], character));
 
-            m_game.Until(() => m_game.View("dialog") is OkDialogViewModel);
-            Assert.Contains("Content not found", m_game.Do(() => ((OkDialogViewModel)m_game.View("dialog")).Text));
-            m_game.Run("dialog.OkCommand");
-            m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel && m_game.View("dialog") == null);
+                m_game.Until(() => m_game.View("dialog") is OkDialogViewModel);
+                Assert.Contains(failure[1], m_game.Do(() => ((OkDialogViewModel)m_game.View("dialog")).Text));
+                m_game.Run("dialog.OkCommand");
+                m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel && m_game.View("dialog") == null);
+            }
         }
 
         [Fact]

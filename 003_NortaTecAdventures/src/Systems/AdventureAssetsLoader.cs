@@ -89,7 +89,7 @@ namespace NortaTec.Adventures.Systems
         {
             Adventure = Provider.Get<IDataPersistanceSystem>().LoadAdventure(localPath);
 
-            if (string.IsNullOrEmpty(Adventure.IpId))
+            if (Adventure != null && string.IsNullOrEmpty(Adventure.IpId))
             {
                 Adventure.IpId = Provider.Get<IDataPersistanceSystem>().CurrentIpConfiguration.IpId;
             }
