@@ -4,6 +4,7 @@ using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.ChooseAdventure;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
+using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Systems.Achievements;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Core.Services;
@@ -171,12 +172,36 @@ namespace Assets.Tests
             Assert.Equal(points, m_game.Do(() => modify.CurrentAP));
             m_game.Run("Attributes[" + cheapest + "].IncreaseCommand");
             m_game.Run("CommitAttributes");
+            m_game.Run("ResetView");
+            Assert.Equal(points - cost, m_game.Do(() => modify.CurrentAP));
             m_game.Run("Header.BackCommand");
             m_game.Run("ShowUpgradeAttributes");
             Assert.Equal(points - cost, m_game.Do(() => modify.CurrentAP));
 
             m_game.Run("Header.BackCommand");
             m_game.Run("Header.BackCommand");
+            m_game.Run("Options.AbandonAdventure");
+            m_game.Run("YesCommand");
+            m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
+        }
+
+        [Fact]
+        public void TheStatsShowSmallAddsAddedAndFollowTheirChange()
+        {
+            var character = m_game.Do(() => Library.SelectedCharacter);
+            var keys = new[] { "STR", "DEX", "LK" };
+            var old = m_game.Do(() => keys.ToDictionary(k => k, k => character.GetAttributeValueOrZero(k)));
+            // Strength one over the adds threshold, dexterity and luck at it: one add.
+            m_game.Do(() => { foreach (var k in keys) character.SetAttribute(k, AdventureObject.AddsOverValue + (k == "STR" ? 1 : 0)); });
+            Start("Play Adventure");
+            var stats = m_game.Do(() => ((AdventureRoomViewModel)View).CharacterStats);
+            var adds = m_game.Do(() => stats.Character.GetAttributeValueOrZero("ADDS"));
+            Assert.EndsWith(" + " + adds, m_game.Do(() => stats.DamageValue));
+
+            m_game.Do(() => stats.Character.SetAttribute("STR", AdventureObject.AddsOverValue + 3));
+            Assert.Equal((adds + 2).ToString(), m_game.Do(() => stats.AddsValue));
+
+            m_game.Do(() => { foreach (var k in keys) character.SetAttribute(k, old[k]); });
             m_game.Run("Options.AbandonAdventure");
             m_game.Run("YesCommand");
             m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);

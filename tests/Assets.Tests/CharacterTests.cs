@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Signals;
@@ -7,9 +8,11 @@ using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.CharacterCreation;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.ExistingCharacters;
+using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
+using NortaTec.Adventures.Systems.CharacterCreator;
 using NortaTec.Core.Services;
 using Xunit;
 
@@ -78,6 +81,33 @@ namespace Assets.Tests
         void Until<T>()
         {
             m_game.Until(() => m_game.App.TopLevelView is T && m_game.View("dialog") == null);
+        }
+
+        /// <summary>
+        /// Runs steps that end on the library, then puts the saved characters back as they were and
+        /// selects the character that was selected before.
+        /// </summary>
+        void Restoring(Action steps)
+        {
+            var before = Selected;
+            var folder = Path.Combine(m_game.DataFolder, "Characters");
+            var files = Directory.GetFiles(folder).ToDictionary(f => f, File.ReadAllBytes);
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                m_game.Do(() =>
+                {
+                    foreach (var file in Directory.GetFiles(folder))
+                        File.Delete(file);
+                    foreach (var file in files)
+                        File.WriteAllBytes(file.Key, file.Value);
+                    Provider.Get<ICharacterManager>().ReloadAllCharacters();
+                });
+            }
+            Select(before);
         }
 
         Character Reloaded(Guid guid)
@@ -247,6 +277,75 @@ namespace Assets.Tests
             m_game.Run("Header.BackCommand");
             m_game.Run("Header.BackCommand");
             Until<ChooseAdventureViewModel>();
+        }
+
+        [Fact]
+        public void TheMerchantGivesChangeForACoinWorthMoreThanTheItem()
+        {
+            Restoring(() =>
+            {
+                OpenList();
+                var brenna = m_game.Do(() => ((ExistingCharactersViewModel)Top).AvailableCharacters.Single(r => r.Data.Name == "Brenna").Data);
+                // Her only coins: three worth ten gold each.
+                m_game.Do(() =>
+                {
+                    var coins = brenna.Items.Single(i => i.HasAttribute("COIN"));
+                    coins.Name = "Platinum";
+                    coins.SetAttribute("GPV", 10f);
+                    coins.SetAttribute("QTY", 3f);
+                });
+                m_game.Run(Row(c => c == brenna) + "ShowDetails");
+                Until<OutOfAdventureCharacterDetailsViewModel>();
+                m_game.Run("ShowInventory");
+                Until<OutOfAdventureCharacterInventoryViewModel>();
+                m_game.Run("GotoMerchant");
+                Until<MerchantViewModel>();
+                var merchant = (MerchantViewModel)Top;
+                var items = m_game.Do(() => merchant.MerchantsItems.Select(i => (int)Math.Ceiling(i.Item.GetAttributeValueOrZero("GPV"))).ToList());
+                var cheapest = items.IndexOf(items.Min());
+                Assert.True(items[cheapest] < 10);
+
+                m_game.Run("MerchantsItems[" + cheapest + "].CommandList[0]");
+                Assert.Equal(30 - items[cheapest], m_game.Do(() => merchant.CurrentGold));
+
+                m_game.Run("GoBack");
+                m_game.Run("Header.BackCommand");
+                m_game.Run("Header.BackCommand");
+                m_game.Run("Header.BackCommand");
+                Until<ChooseAdventureViewModel>();
+            });
+        }
+
+        [Fact]
+        public void WithNoCharacterLeftAnAdventureIsClickedWithoutError()
+        {
+            Restoring(() =>
+            {
+                OpenList();
+                while (m_game.Do(() => ((ExistingCharactersViewModel)Top).AvailableCharacters.Count) > 0)
+                {
+                    m_game.Run("AvailableCharacters[0].Delete");
+                    m_game.Run("YesCommand");
+                }
+                m_game.Run("Header.BackCommand");
+                Until<ChooseAdventureViewModel>();
+                Assert.Null(m_game.Do(() => ((ChooseAdventureViewModel)Top).SelectedCharacter));
+                m_game.Run("AdventureCatalogs[0].Select");
+            });
+        }
+
+        [Fact]
+        public void AKindredOrTypeThatOnlyLowersAnAttributeListsItAsADisadvantage()
+        {
+            var character = m_game.Do(() => ((ChooseAdventureViewModel)Top).SelectedCharacter);
+            var modifiers = new Dictionary<string, List<AdventureModifier>> { { "CHR", new List<AdventureModifier> { new AdventureModifier { Amount = -2, Mode = ModifierMode.Additive } } } };
+            var engine = m_game.Do(() => new CharacterCreationEngine(Provider.Get<IDataPersistanceSystem>()));
+            var kindred = m_game.Do(() => new AboutKindredViewModel(new CharacterRace { Name = "Goblin", PluralName = "Goblins", Modifiers = modifiers }, character, engine, r => { }, null));
+            var type = m_game.Do(() => new AboutTypeViewModel(new CharacterType { Name = "Thief", PluralName = "Thieves", Modifiers = modifiers }, character, engine, t => { }, null));
+
+            var charisma = AdventureObject.AttributeDefinitions["CHR"].Description;
+            Assert.Equal(new[] { charisma }, kindred.Disadvantages.Select(d => d.Title));
+            Assert.Equal(new[] { charisma }, type.Disadvantages.Select(d => d.Title));
         }
 
         [Fact]

@@ -136,7 +136,7 @@ namespace Assets.ViewModels
 
 		public void GotoDetails ()
 		{
-			if (SelectedAdventure != null)
+			if (SelectedAdventure != null && SelectedCharacter != null)
 			{
 				bool isQualifiedForLevel = string.IsNullOrEmpty (SelectedCharacter.InProgressAdventureStoreId) || SelectedCharacter.InProgressAdventureStoreId == SelectedAdventure.Data.StoreItemId;
 				var vm = new AdventureDetailsViewModel (SelectedAdventure.Data, this, SelectedCharacter, SelectedAdventure.Data.IsInProgress, !isQualifiedForLevel);
@@ -318,7 +318,7 @@ namespace Assets.ViewModels
 
 		private void AdventurePointsSpentHandler (Character character)
 		{
-			if (character.Guid == SelectedCharacter.Guid)
+			if (SelectedCharacter != null && character.Guid == SelectedCharacter.Guid)
 				ReloadCurrentCharacter ();
 		}
 		#endregion Private Methods

@@ -150,7 +150,7 @@ namespace Assets.ViewModels.AdventureRunner
                 this.CurrentInventorySize = (Int32) this.Character.GetAttributeValueOrZero("INVCURRSIZE");
                 this.MaxInventorySize = (Int32) this.Character.GetAttributeValueOrZero("INVMAXSIZE");              
 
-                if (Character.Items != null && Character.Items.Any())
+                if (Character.Items != null)
                 {
                     this.ExtraItemsToAcquire = new ObservableCollection<ExtraItemViewModel>();
                     this.Inventory = new ObservableCollection<InventoryItemViewModel>();

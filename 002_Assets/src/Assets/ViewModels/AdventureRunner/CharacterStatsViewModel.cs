@@ -48,7 +48,7 @@ namespace Assets.ViewModels.AdventureRunner
             
             string signBetweenDiceAndAdds = string.Empty;
             
-            if (adds >= 2)
+            if (adds >= 0)
             {
                 signBetweenDiceAndAdds = " + ";
             }
@@ -57,7 +57,7 @@ namespace Assets.ViewModels.AdventureRunner
                 signBetweenDiceAndAdds = " - ";
             }
             
-            this.DamageValue = string.Format("{0}{1}{2}{3}", dice, diceText, signBetweenDiceAndAdds, adds);
+            this.DamageValue = string.Format("{0}{1}{2}{3}", dice, diceText, signBetweenDiceAndAdds, Math.Abs(adds));
             this.AddsValue = this.Character.GetAttributeValueOrZero("ADDS").ToString();
             this.AdventurePoints = this.Character.GetAttributeValueOrZero("AP").ToString();
             this.ArmorValue = this.Character.GetAttributeValueOrZero("HITS").ToString();
@@ -131,6 +131,7 @@ namespace Assets.ViewModels.AdventureRunner
 						break;
 					case "ADDS":
 						this.UpdateDamage(attribute, changeAmount);
+						this.UpdateAdds(attribute, changeAmount);
 						break;
 					case "AP":
 						this.UpdateAP(attribute, changeAmount);
@@ -158,7 +159,8 @@ namespace Assets.ViewModels.AdventureRunner
 		
 		private void UpdateDamage(AdventureAttribute attribute, Single changeAmount)
 		{
-            this.DamageValue = string.Format("{0} dice + {1}", this.Character.GetAttributeValueOrZero("DICE").ToString(), this.Character.GetAttributeValueOrZero("ADDS").ToString());
+            Single adds = this.Character.GetAttributeValueOrZero("ADDS");
+            this.DamageValue = string.Format("{0} dice {1} {2}", this.Character.GetAttributeValueOrZero("DICE").ToString(), adds >= 0 ? "+" : "-", Math.Abs(adds).ToString());
 		}
 		
 		private void UpdateAdds(AdventureAttribute attribute, Single changeAmount)

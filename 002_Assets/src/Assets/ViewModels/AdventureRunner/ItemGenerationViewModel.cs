@@ -98,7 +98,7 @@ namespace Assets.ViewModels.AdventureRunner
 				itemCount += quantity > 0 ? (int)quantity : 1;
 				if (item.GetAttributeValueOrZero("GPV") != 0 && item.GetAttributeValueOrZero("COIN").Equals(0f))
 				{
-					if (quantity.Equals(1f))
+					if (quantity.Equals(0f) || quantity.Equals(1f))
 					{
 						sb.AppendFormat("\n{0}", item.Name);
 						if (item.GetAttributeValueOrZero("GPV") != 0)

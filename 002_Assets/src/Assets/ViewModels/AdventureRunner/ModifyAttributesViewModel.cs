@@ -92,9 +92,12 @@ namespace Assets.ViewModels.AdventureRunner
 
 		public void ResetView()
 		{
-			foreach (var attribute in Attributes)
+			if (Attributes != null)
 			{
-				attribute.Reset();
+				foreach (var attribute in Attributes)
+				{
+					attribute.Reset();
+				}
 			}
 
 			CurrentAP = MaxAP;
@@ -103,10 +106,14 @@ namespace Assets.ViewModels.AdventureRunner
 		public void CommitAttributes()
 		{
 			Character.SetAttribute("AP", CurrentAP);
-			foreach (var attribute in Attributes)
+			MaxAP = CurrentAP;
+			if (Attributes != null)
 			{
-				Character.SetAttribute(attribute.Key, attribute.Value);
-				attribute.Commit();
+				foreach (var attribute in Attributes)
+				{
+					Character.SetAttribute(attribute.Key, attribute.Value);
+					attribute.Commit();
+				}
 			}
 
 		}

@@ -50,17 +50,17 @@ namespace Assets.ViewModels.CharacterCreation
             foreach (var modifiers in m_characterType.Modifiers) {
                 var attribute = neutrals.FirstOrDefault(t => t.Key == modifiers.Key);
                 var additive = 0f;
-                var multiplier = 0f;
+                var multiplier = 1f;
                 foreach (var modifier in modifiers.Value) {
                     switch (modifier.Mode) {
                         case ModifierMode.Additive:
                             additive += modifier.Amount;
                             break;
                         case ModifierMode.Multiply:
-                            multiplier += modifier.Amount;
+                            multiplier *= modifier.Amount;
                             break;
                         case ModifierMode.Division:
-                            additive += modifier.Amount;
+                            multiplier /= modifier.Amount;
                             break;
                     }
                 }
@@ -92,6 +92,16 @@ namespace Assets.ViewModels.CharacterCreation
                         Title = string.Format("{0} x {1}", modifiers.Key, multiplier),
                         Current = baseValue.ToString(),
                         Result = ((int)(baseValue * multiplier)).ToString()
+                    });
+                    neutrals.Remove(attribute);
+                }
+                else if ((additive < 0f)) {
+                    if (attribute == null) {
+                        AdventureObject.AttributeDefinitions.TryGetValue(modifiers.Key, out attribute);
+                    }
+                    disadvantages.Add(new ModifiedAttributeViewModel()
+                    {
+                        Title = attribute != null ? attribute.Description : modifiers.Key
                     });
                     neutrals.Remove(attribute);
                 }

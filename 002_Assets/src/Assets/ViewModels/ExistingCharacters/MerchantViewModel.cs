@@ -169,6 +169,10 @@ namespace Assets.ViewModels.ExistingCharacters
                  goldRequired -= (int)Math.Floor(removedQuantity * currencyItem.GetAttributeValueOrZero("GPV"));
                 if (goldRequired <= 0)
                 {
+                    if (goldRequired < 0)
+                    {
+                        AquireGold(-goldRequired);
+                    }
                     return true;
                 }
             }
