@@ -28,6 +28,7 @@ namespace Assets.ViewModels
             };
 
             m_adventureId = adventureId;
+            Parent = parent;
         }
 
         public TrophyRoomViewModel(string backLabel, Action backAction, string adventureId)

@@ -199,7 +199,7 @@ namespace Assets.ViewModels.AdventureRunner
                     ViewSignals.FloatValueText.Dispatch("PlayerTookDamage", popVal * -1.0f);
                     m_playerDamagePopcorn = string.Empty;
                 }
-                else if (CombatResultColorStatusFlag == "WON")
+                else if (CombatResultColorStatusFlag == "WON" && !string.IsNullOrEmpty(m_monsterDamagePopcorn))
                 {
                     float popVal = 0f;
                     if (!float.TryParse(m_monsterDamagePopcorn, out popVal))

@@ -19,7 +19,7 @@ namespace Assets.ViewModels.CharacterCreation
 
 			Types = m_creationEngine.Types.Select(t => new TypeViewModel(t, OnTypeSelected, OnShowLore)).ToList();
 
-			OnTypeSelected(Types.First());
+			OnTypeSelected(Types.FirstOrDefault(t => !t.IsDisabled) ?? Types.First());
 		}
 
 		public List<TypeViewModel> Types { get; private set; }

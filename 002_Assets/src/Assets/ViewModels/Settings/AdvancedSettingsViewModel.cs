@@ -107,6 +107,7 @@ namespace Assets.ViewModels.Settings
 		
 		public void Back()
 		{
+			UserSignals.ProfileReset.RemoveListener(ProfileResetHandler);
 			m_backAction.TryExecute();
 		}
 
