@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Assets.Signals;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.ChooseAdventure;
@@ -205,6 +206,25 @@ namespace Assets.Tests
             m_game.Run("Options.AbandonAdventure");
             m_game.Run("YesCommand");
             m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
+        }
+
+        [Fact]
+        public void TheFullInventoryOfACharacterCarryingNothingListsTheItemsToPickUp()
+        {
+            var spikes = new AdventureObject { Name = "Iron Spikes" };
+            var closed = false;
+            var full = m_game.Do(() =>
+            {
+                var bare = new Character { Name = "Bare", Race = new CharacterRace { Name = "Human" }, Type = new CharacterType { Name = "Warrior" } };
+                bare.Initialize();
+                return new CharacterManageFullInventoryViewModel(bare, new[] { spikes }, (s, r) => { closed = true; });
+            });
+            Assert.Empty(full.Inventory);
+            Assert.Same(spikes, Assert.Single(full.ExtraItemsToAcquire).Item);
+
+            // Discarding the only extra item (the Yes of its dialog) closes the screen.
+            m_game.Do(() => ViewSignals.DiscardExtraItem.Dispatch(spikes));
+            Assert.True(closed);
         }
 
         [Fact]
