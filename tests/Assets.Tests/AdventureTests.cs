@@ -1,10 +1,12 @@
 using System.IO;
 using System.Linq;
+using Assets.Signals;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.ChooseAdventure;
 using Assets.ViewModels.Dialogs;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
+using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.Achievements;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
@@ -173,6 +175,8 @@ namespace Assets.Tests
             Assert.Equal(points, m_game.Do(() => modify.CurrentAP));
             m_game.Run("Attributes[" + cheapest + "].IncreaseCommand");
             m_game.Run("CommitAttributes");
+            m_game.Run("ResetView");
+            Assert.Equal(points - cost, m_game.Do(() => modify.CurrentAP));
             m_game.Run("Header.BackCommand");
             m_game.Run("ShowUpgradeAttributes");
             Assert.Equal(points - cost, m_game.Do(() => modify.CurrentAP));
@@ -201,6 +205,47 @@ namespace Assets.Tests
                 m_game.Run("dialog.OkCommand");
                 m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel && m_game.View("dialog") == null);
             }
+        }
+
+        [Fact]
+        public void TheStatsShowSmallAddsAddedAndFollowTheirChange()
+        {
+            var character = m_game.Do(() => Library.SelectedCharacter);
+            var keys = new[] { "STR", "DEX", "LK" };
+            var old = m_game.Do(() => keys.ToDictionary(k => k, k => character.GetAttributeValueOrZero(k)));
+            // Strength one over the adds threshold, dexterity and luck at it: one add.
+            m_game.Do(() => { foreach (var k in keys) character.SetAttribute(k, AdventureObject.AddsOverValue + (k == "STR" ? 1 : 0)); });
+            Start("Play Adventure");
+            var stats = m_game.Do(() => ((AdventureRoomViewModel)View).CharacterStats);
+            var adds = m_game.Do(() => stats.Character.GetAttributeValueOrZero("ADDS"));
+            Assert.EndsWith(" + " + adds, m_game.Do(() => stats.DamageValue));
+
+            m_game.Do(() => stats.Character.SetAttribute("STR", AdventureObject.AddsOverValue + 3));
+            Assert.Equal((adds + 2).ToString(), m_game.Do(() => stats.AddsValue));
+
+            m_game.Do(() => { foreach (var k in keys) character.SetAttribute(k, old[k]); });
+            m_game.Run("Options.AbandonAdventure");
+            m_game.Run("YesCommand");
+            m_game.Until(() => m_game.App.TopLevelView is ChooseAdventureViewModel);
+        }
+
+        [Fact]
+        public void TheFullInventoryOfACharacterCarryingNothingListsTheItemsToPickUp()
+        {
+            var spikes = new AdventureObject { Name = "Iron Spikes" };
+            var closed = false;
+            var full = m_game.Do(() =>
+            {
+                var bare = new Character { Name = "Bare", Race = new CharacterRace { Name = "Human" }, Type = new CharacterType { Name = "Warrior" } };
+                bare.Initialize();
+                return new CharacterManageFullInventoryViewModel(bare, new[] { spikes }, (s, r) => { closed = true; });
+            });
+            Assert.Empty(full.Inventory);
+            Assert.Same(spikes, Assert.Single(full.ExtraItemsToAcquire).Item);
+
+            // Discarding the only extra item (the Yes of its dialog) closes the screen.
+            m_game.Do(() => ViewSignals.DiscardExtraItem.Dispatch(spikes));
+            Assert.True(closed);
         }
 
         [Fact]
