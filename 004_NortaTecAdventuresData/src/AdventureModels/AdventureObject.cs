@@ -370,6 +370,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
         {
             var att = GetAttributeOrAdd(key);
             att.Value += amount;
+            OnAttributeModified(key, amount);
 
             return att;
         }
@@ -541,7 +542,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             {
                 if (item.Name.Equals(itemName))
                 {
-                    var currentQuantity = item.GetAttributeValueOrZero("QTY");
+                    var currentQuantity = Math.Max(item.GetAttributeValueOrZero("QTY"), 1f);
                     if (currentQuantity > removeQuantity)
                     {
                         item.ModifyAttribute("QTY", -removeQuantity);

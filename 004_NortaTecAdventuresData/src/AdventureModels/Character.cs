@@ -466,7 +466,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
                     if (existing != null)
                     {
-                        existing.ModifyAttribute(AttribKeys.QUANTITY, quantity);
+                        // the loot value below counts it, not the item handler
+                        existing.GetAttributeOrAdd(AttribKeys.QUANTITY).Value += quantity;
                     }
                     else
                     {
@@ -506,7 +507,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                         {
                             int currQty = (int)def.GetAttributeValueOrZero(AttribKeys.QUANTITY);
                             int add = Math.Min(quantity, stackLimit - currQty);
-                            def.ModifyAttribute(AttribKeys.QUANTITY, add);
+                            def.GetAttributeOrAdd(AttribKeys.QUANTITY).Value += add;
 
                             // this is confusing:  an inventory item is ADDED but acquired item gets subracted...
                             quantity -= add;
@@ -637,7 +638,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             {
                 if (item.IsAttributeFlagTrue(AttribKeys.EQUIPPED))
                 {
-                    UnEquip(item);
+                    UnEquip(item, false);
                 }
                 else
                 {
@@ -699,7 +700,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
                     if (qty > removeAmt)
                     {
-                        item.ModifyAttribute(AttribKeys.QUANTITY, -removeAmt);
+                        // counted in coinAmount, not by the item handler
+                        item.GetAttributeOrAdd(AttribKeys.QUANTITY).Value -= removeAmt;
 
                         coinAmount -= item.GetAttributeValueOrZero(AttribKeys.GP_VALUE) * removeAmt;
                         removeAmt = 0;
@@ -711,13 +713,14 @@ namespace NortaTec.Adventures.Data.AdventureModels
                     {
                         if (item.IsAttributeFlagTrue(AttribKeys.EQUIPPED))
                         {
-                            UnEquip(item);
+                            UnEquip(item, false);
                         }
 
                         removeAmt -= (int)qty;
                         coinAmount -= item.GetAttributeValueOrZero(AttribKeys.GP_VALUE) * qty;
 
                         Items.Remove(item);
+                        item.AttributeModified -= ItemAttributeModified;
 
                         if (!item.HasAttribute(AttribKeys.COIN) && !item.HasAttribute(AttribKeys.TREASURE))
                         {
@@ -791,10 +794,10 @@ namespace NortaTec.Adventures.Data.AdventureModels
             return true;
         }
 
-        public bool UnEquip(AdventureObject item)
+        public bool UnEquip(AdventureObject item, bool toInventory = true)
         {
             // prevent us from un-equiping items when we have increased the max slots to dangerous level.
-            if (GetAttributeValueOrZero(AttribKeys.INVENTORY_CURRENT_SIZE) >=
+            if (toInventory && GetAttributeValueOrZero(AttribKeys.INVENTORY_CURRENT_SIZE) >=
                 (GetAttributeValueOrZero(AttribKeys.INVENTORY_MAX_SIZE) - item.GetAttributeValueOrZero(AttribKeys.INVENTORY_SLOTS)))
             {
                 return false;
@@ -1034,6 +1037,10 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 {
                     item.SetAttribute(AttribKeys.QUANTITY, 1);
                 }
+
+                // held stacks are watched as acquired ones are
+                item.AttributeModified -= ItemAttributeModified;
+                item.AttributeModified += ItemAttributeModified;
 
                 if (item.IsAttributeFlagTrue(AttribKeys.EQUIPPED))
                 {
