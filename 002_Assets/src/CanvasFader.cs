@@ -14,7 +14,10 @@ public class CanvasFader : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		DialogContentToDestroy = gameObject;
+		if (DialogContentToDestroy == null)
+		{
+			DialogContentToDestroy = gameObject;
+		}
 	}
 
 	void OnEnable()

@@ -121,7 +121,7 @@ namespace Assets.Scripts
             var blockOverlay = (GameObject)Instantiate(BlockOverlay);
             blockOverlay.transform.SetParent(ParentTransform, false);
             blockOverlay.transform.SetAsLastSibling();
-            BlockOverlay.SetActive(true);
+            blockOverlay.SetActive(true);
 
             return blockOverlay;
         }
@@ -164,8 +164,9 @@ namespace Assets.Scripts
 	                }
 	                else 
 	                {
-	                	// With no fader anywhere, the content view is destroyed at once.
+	                	// With no fader anywhere, the content view and its overlay are destroyed at once.
 	                	Destroy(dialogTracker.View);
+	                	Destroy(dialogTracker.BlockOverlay);
 	                }
 				}
                 // Removing the entry lets CheckBlockOverlayActive return false once the last
