@@ -32,6 +32,8 @@ public class AdventureRoomImageHandler : MonoBehaviour
     private Texture2D m_texture;
     private Texture2D m_nextTexture;
     private Texture2D m_emptyTexture;
+    // The two textures made in Awake, that file and web images are loaded into.
+    private Texture2D[] m_loadTextures;
 
     private bool m_isFadingOut;
     private bool m_isFadingIn;
@@ -73,6 +75,7 @@ public class AdventureRoomImageHandler : MonoBehaviour
         m_emptyTexture.filterMode = FilterMode.Bilinear;
         m_emptyTexture.wrapMode = TextureWrapMode.Clamp;
 
+        m_loadTextures = new[] { m_texture, m_nextTexture };
     }
 
     void Update()
@@ -99,8 +102,8 @@ public class AdventureRoomImageHandler : MonoBehaviour
     {
         rawImage.texture = null;
 
-        Destroy(m_texture);
-        Destroy(m_nextTexture);
+        Destroy(m_loadTextures[0]);
+        Destroy(m_loadTextures[1]);
         Destroy(m_emptyTexture);
     }
 
@@ -197,7 +200,6 @@ public class AdventureRoomImageHandler : MonoBehaviour
             {
                 string resourceString = imagePath.Substring("r:".Length);
 
-                Destroy(m_texture);
                 m_nextTexture = Resources.Load<Texture2D>(resourceString);
             }
 
@@ -223,6 +225,9 @@ public class AdventureRoomImageHandler : MonoBehaviour
                 {
                     baseImageDirectoryFilePath = System.IO.Path.Combine(Application.streamingAssetsPath, imagePath);
                 }
+
+                // Loads into whichever of the two textures is not on screen, never into the empty or a resource texture.
+                m_nextTexture = m_loadTextures[m_texture == m_loadTextures[0] ? 1 : 0];
 
                 if (baseImageDirectoryFilePath.Contains("://"))
                 {

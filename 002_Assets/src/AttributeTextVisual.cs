@@ -38,6 +38,8 @@ public class AttributeTextVisual : FloatTextVisualBase
 
     private void OnEnable()
     {
+        // Disabling stopped any delayed float text, so a queued change can be shown again.
+        m_changeQueued = false;
         if (m_accumulatedChange != 0)
         {
             Debug.Log("Float Text on Enabled");

@@ -27,7 +27,7 @@ public class RawImagePanel : MonoBehaviour
     }
 
 
-    void Start ()
+    void Awake ()
     {
         m_rectTransform = GetComponent<RectTransform>();
     }
