@@ -122,10 +122,13 @@ public class DiceMasterGenerator : DiceGeneratorBase
 		}
 		else
 		{
+			// A die already counted reports again, e.g. when the timeout forces every die: only its
+			// value is updated, as the counts are unchanged and their completion was reported.
 			m_finishedDice[die] = die.CurrentValue;
+			return;
 		}
-		// This runs on every resting report that leaves the counts equal, and each time it appends
-		// all current values to DieResults.
+		// This runs when a die newly counted leaves the counts equal, and appends all current
+		// values to DieResults.
 		if (m_finishedDice.Count == m_spawnedDice.Count)
 		{
 			foreach (KeyValuePair<Dice, int> pair in m_finishedDice)
