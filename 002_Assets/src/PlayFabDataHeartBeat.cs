@@ -293,6 +293,7 @@ public class PlayFabDataHeartBeat : IHeartBeatData
         lock (m_lock)
         {
             m_isUpdating = false;
+            m_skipCount = 0;
         }
     }
 

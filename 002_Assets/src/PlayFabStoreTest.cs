@@ -7,6 +7,7 @@
  */
 using System.Linq;
 using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Core.Extentions;
 using PlayFab;
 using PlayFab.ClientModels;
 using SimpleJSON;
@@ -37,6 +38,12 @@ public class PlayFabStoreTest : MonoBehaviour
         // are missed.
         PlayFabSignals.LoginComplete.AddListener(LoadStore);
         PlayFabSignals.InventoryUpdated.AddListener(InventoryUpdated);
+    }
+
+    private void OnDestroy()
+    {
+        PlayFabSignals.LoginComplete.RemoveListener(LoadStore);
+        PlayFabSignals.InventoryUpdated.RemoveListener(InventoryUpdated);
     }
 
     private void InventoryUpdated()
@@ -77,7 +84,8 @@ public class PlayFabStoreTest : MonoBehaviour
 
         foreach (CatalogItem item in items)
         {
-            JSONNode data = JSON.Parse(item.CustomData);
+            // An item without custom data reads as an empty object, so its fields stay empty.
+            JSONNode data = JSON.Parse(item.CustomData ?? "{}");
 
             var adventure = new AdventureCatalogItemTest
             {
@@ -88,8 +96,8 @@ public class PlayFabStoreTest : MonoBehaviour
                 AdditionalInfo = data["AdditionalInfo"].Value,
                 IpId = data["IpId"].Value,
                 Id = item.ItemId,
-                HeartsCost = (int)item.VirtualCurrencyPrices["HR"],
-                RealCost = (int)item.VirtualCurrencyPrices["RM"],
+                HeartsCost = (int)item.VirtualCurrencyPrices.GetOrDefault("HR"),
+                RealCost = (int)item.VirtualCurrencyPrices.GetOrDefault("RM"),
                 PlayFabCatalogItem = item,
                 PlayerOwned = PlayFabSessionData.UserInventory.Any(t => t.ItemId == item.ItemId)
             };

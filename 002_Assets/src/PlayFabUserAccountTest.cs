@@ -16,6 +16,11 @@ public class PlayFabUserAccountTest : MonoBehaviour
         PlayFabSignals.LoginComplete.AddListener(LoadUserData);
     }
 
+    void OnDestroy()
+    {
+        PlayFabSignals.LoginComplete.RemoveListener(LoadUserData);
+    }
+
     private void LoadUserData()
     {
         var getUserInventoryRequest = new GetUserInventoryRequest();

@@ -1140,7 +1140,11 @@ public class PlayfabLoginManager : ILoginManager
                 break;
         }
 
-        OfflineLogin();
+        // Only a failed start login goes on offline; a failed login the user asked for leaves the session as it was.
+        if (m_loginType == LoginType.Auto)
+        {
+            OfflineLogin();
+        }
 
         callback.TryExecute(new ActionAttemptResult
         {

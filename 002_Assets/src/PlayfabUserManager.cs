@@ -37,7 +37,7 @@ public class PlayfabUserManager : UserSystem
                 // Replaces the owned list with the ItemIds of items whose ItemClass is "Adventure"
                 // in any casing, so "adventure" also counts.
                 CurrentUserProfile.AdventuresOwned =
-                    info.UserInventory.Where(t => t.ItemClass.Equals("Adventure", System.StringComparison.OrdinalIgnoreCase)).Select(i => i.ItemId).ToList();
+                    info.UserInventory.Where(t => string.Equals(t.ItemClass, "Adventure", System.StringComparison.OrdinalIgnoreCase)).Select(i => i.ItemId).ToList();
             }
             if (info.UserVirtualCurrency != null)
             {
@@ -47,8 +47,11 @@ public class PlayfabUserManager : UserSystem
                 CurrentUserProfile.CurrentGems = info.UserVirtualCurrency["GE"];
             }
 
-            // The key only has to be present; its value is never read.
-            CurrentUserProfile.IsAdmin = info.UserReadOnlyData.ContainsKey("Admin");
+            if (info.UserReadOnlyData != null)
+            {
+                // The key only has to be present; its value is never read.
+                CurrentUserProfile.IsAdmin = info.UserReadOnlyData.ContainsKey("Admin");
+            }
 
             NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserInventoryUpdated.Dispatch();
             SaveUserProfile();
