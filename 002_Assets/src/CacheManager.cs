@@ -208,6 +208,7 @@ public class CacheManager : ICacheManager
         }
         finally
         {
+            uReq.Dispose();
             callback.TryExecute(asset);
         }
     }

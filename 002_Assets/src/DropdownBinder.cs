@@ -69,9 +69,12 @@ public class DropdownBinder : MonoBehaviour
 
     private void SelectedItemUpdated()
     {
-        // If no text matches, FindIndex gives -1, which is passed to value as is; if several texts
+        // If no text matches, FindIndex gives -1 and the dropdown is left as it is; if several texts
         // match, the first one wins.
         int selectedIndex = m_dropdown.options.FindIndex((t) => { return t.text == m_selectedItem; });
-        m_dropdown.value = selectedIndex;
+        if (selectedIndex >= 0)
+        {
+            m_dropdown.value = selectedIndex;
+        }
     }
 }

@@ -21,6 +21,11 @@ public class ResourceDictionaryLoader : MonoBehaviour
 		NortaTec.Adventures.Data.AdventureSignals.StyleSignals.StylesLoaded.AddListener(StylesLoadedHandler);
 	}
 
+	void OnDestroy()
+	{
+		NortaTec.Adventures.Data.AdventureSignals.StyleSignals.StylesLoaded.RemoveListener(StylesLoadedHandler);
+	}
+
 	void Update()
 	{		
 	}

@@ -40,7 +40,21 @@ public class UnityWebRequestWrapper : IWebRequestWrapper
 	{
 		get
 		{
-			return m_unityWebRequest.method;
+			// Read on the main thread like the other getters, so it follows the setters queued before it.
+			string method = null;
+			IncrementLock();
+			m_taskManager.StartOnMain(() =>
+			{
+				method = m_unityWebRequest.method;
+			});
+
+			if (!Utils.RetryUntilSuccessOrTimeout(() => method != null, DefaultTimeoutMs))
+			{
+				DecrementLock();
+				throw new TimeoutException("Timeout attempting to get Method");
+			}
+			DecrementLock();
+			return method;
 		}
 		set
 		{

@@ -68,6 +68,7 @@ namespace Assets.Utilities
 					catch (Exception ex)
 					{
 						Debug.Log("Error Loading WWW string: " + ex);
+						throw;
 					}
 				}
 

@@ -3,6 +3,7 @@
  * Quaternion, with null passing through both ways.
  */
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -17,8 +18,9 @@ namespace SimpleBind.DataBinding.Converters
             if (value != null)
             {
                 Quaternion v = (Quaternion)value;
-                // Order is x, y, z, w, so the identity rotation gives "0,0,0,1".
-                string[] values = new string[] { v.x.ToString(), v.y.ToString(), v.z.ToString(), v.w.ToString() };
+                // Order is x, y, z, w, so the identity rotation gives "0,0,0,1". Numbers use the
+                // invariant culture, so a decimal comma never mixes with the separator.
+                string[] values = new string[] { v.x.ToString(CultureInfo.InvariantCulture), v.y.ToString(CultureInfo.InvariantCulture), v.z.ToString(CultureInfo.InvariantCulture), v.w.ToString(CultureInfo.InvariantCulture) };
 
                 string returnString = string.Join(",", values);
 
@@ -40,10 +42,10 @@ namespace SimpleBind.DataBinding.Converters
                 // Fields are set directly, so the parsed quaternion is not normalised.
                 Quaternion vector = new Quaternion()
                 {
-                    x = float.Parse(strValues[0]),
-                    y = float.Parse(strValues[1]),
-                    z = float.Parse(strValues[2]),
-                    w = float.Parse(strValues[3])
+                    x = float.Parse(strValues[0], CultureInfo.InvariantCulture),
+                    y = float.Parse(strValues[1], CultureInfo.InvariantCulture),
+                    z = float.Parse(strValues[2], CultureInfo.InvariantCulture),
+                    w = float.Parse(strValues[3], CultureInfo.InvariantCulture)
                 };
                 
                 return vector;

@@ -16,9 +16,9 @@ namespace SimpleBind.DataBinding.Converters
         #region IValueConverter Members
         public object ConvertToTarget(IEnumerable<object> value, Type targetType, object parameter)
         {
-            // Alpha starts at 255 and is never changed; r, g and b start at 0, so two elements
+            // Alpha starts at 1 (opaque) and is never changed; r, g and b start at 0, so two elements
             // leave blue at 0.
-            Color rgba = new Color() { a = 255f };
+            Color rgba = new Color() { a = 1f };
             
             int index = 0;
             foreach (var e in value)
