@@ -65,8 +65,13 @@ namespace Assets.Tests
             var login = (UserLoginOnlyViewModel)m_game.View("dialog");
             m_game.Run("Email = " + name + "@example.test");
             m_game.Run("Password = wrong-one");
+            var logins = 0;
+            Action<bool> onLogin = auto => logins++;
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(onLogin);
             m_game.Run("dialog.Login");
             m_game.Until(() => login.Error == "Login Failed: Invalid Username or Password");
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.RemoveListener(onLogin);
+            Assert.Equal(0, logins);
             m_game.Run("Password = secret123");
             m_game.Run("dialog.Login");
             m_game.Until(() => m_game.View("dialog") == null && settings.IsRegisteredUser && settings.Username == name);
