@@ -17,7 +17,7 @@ namespace AzureStorageClient.Storage
             return this;
         }
 
-        public void CreateContainerIfNotExists(string container, Action<CallbackResponse> onCreateTableCompleted)
+        public void CreateContainerIfNotExists(string container, Action<CallbackResponse> callback)
         {
             string url = string.Format("{0}{1}?restype=container", m_url, container);
             m_storageService.SendWebRequest<CallbackResponse>(url, HttpMethod.Put, (response, callbackResponse) =>
@@ -29,7 +29,7 @@ namespace AzureStorageClient.Storage
                         callbackResponse.Status = CallBackResult.Success;
                 }
                 response.TryClose();
-                onCreateTableCompleted(callbackResponse);
+                callback(callbackResponse);
             });
         }
 
@@ -47,8 +47,7 @@ namespace AzureStorageClient.Storage
                         {
                             body = reader.ReadToEnd();
                         }
-                        var result = XMLHelper.FromXml<ContainerResults>(body);
-                        callbackResponse.Result = result;
+                        callbackResponse.Result = XMLHelper.FromXml<ContainerResults>(body);
                         callbackResponse.Status = CallBackResult.Success;
                     }
                 }
@@ -76,8 +75,7 @@ namespace AzureStorageClient.Storage
                         {
                             body = reader.ReadToEnd();
                         }
-                        var result = XMLHelper.FromXml<BlobResults>(body);
-                        callbackResponse.Result = result;
+                        callbackResponse.Result = XMLHelper.FromXml<BlobResults>(body);
                         callbackResponse.Status = CallBackResult.Success;
                     }
                 }
@@ -96,7 +94,7 @@ namespace AzureStorageClient.Storage
             string blobpath = resourcePath.Length > 0 ? resourcePath + "/" + filename : filename;
             string url = string.Format("{0}{1}", m_url, blobpath);
 
-            m_storageService.BuildStorageWebRequest(url, Shared.HttpMethod.Get).GetResponseAsync<CallbackResponse<byte[]>>((response, result) =>
+            m_storageService.BuildStorageWebRequest(url, HttpMethod.Get).GetResponseAsync<CallbackResponse<byte[]>>((response, result) =>
             {
                 try
                 {
@@ -119,7 +117,7 @@ namespace AzureStorageClient.Storage
         {
             string blobpath = resourcePath.Length > 0 ? resourcePath + "/" + filename : filename;
             string url = string.Format("{0}{1}", m_url, blobpath);
-            var webRequest = m_storageService.BuildStorageWebRequest(url, Shared.HttpMethod.Put);
+            var webRequest = m_storageService.BuildStorageWebRequest(url, HttpMethod.Put);
             webRequest.AddHeader("x-ms-blob-content-disposition",
                 string.Format("attachment; filename=\"{0}\"", filename));
             webRequest.AddHeader("x-ms-blob-type", "BlockBlob");

@@ -32,7 +32,7 @@ namespace AzureStorageClient.VersionManagement
             ThreadPool.QueueUserWorkItem(_ =>
             {
                 CallbackResponse response = null;
-                BlobStorage.CreateContainerIfNotExists(m_config.StorageContainerName, (CallbackResponse r) => { response = r; });
+                BlobStorage.CreateContainerIfNotExists(m_config.StorageContainerName, r => { response = r; });
 
                 if (!Utils.RetryUntilSuccessOrTimeout(() => { return response != null; }, m_config.ContainerCreationTimeoutMs))
                 {

@@ -172,7 +172,7 @@ namespace AzureStorageClient.VersionManagement
 
             masterIndex.RowKey = DeletedRowKey;
             UpdateIndex(masterIndex);
-            DeleteIndexVersion(masterIndex.PartitionKey, VersionManager<T>.MasterRowKey);
+            DeleteIndexVersion(masterIndex.PartitionKey, MasterRowKey);
 
             return masterIndex;
         }
