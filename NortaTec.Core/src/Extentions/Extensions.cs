@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace NortaTec.Core.Extentions
 {
-    public static class Extentions
+    public static class Extensions
     {
         const float Epsilon = 0.00001f;
 
