@@ -86,12 +86,12 @@ public class PlayfabLoginManager : ILoginManager
             AndroidJavaObject apiClassInstance = apiClass.CallStatic<AndroidJavaObject>("getInstance");
             AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity");
-            int num = apiClassInstance.Call<int>("isGooglePlayServicesAvailable", new object[]
+            int connectionResult = apiClassInstance.Call<int>("isGooglePlayServicesAvailable", new object[]
              {
                 activity
              });
 
-            return (num == 0);
+            return (connectionResult == 0);
         }
         catch (Exception ex)
         {
