@@ -83,7 +83,7 @@ public class ResourceDictionaryLoader : MonoBehaviour
 					var highlightedColor = ColorFromString(colorBlock.HighlightedColor);
 					var pressedColor = ColorFromString(colorBlock.PressedColor);
 					var disabledColor = ColorFromString(colorBlock.DisabledColor);
-					ColorBlock d_ColorBlock = new ColorBlock()
+					ColorBlock unityColorBlock = new ColorBlock()
 					{
 						normalColor = normalColor,
 						highlightedColor = highlightedColor,
@@ -92,7 +92,7 @@ public class ResourceDictionaryLoader : MonoBehaviour
 						colorMultiplier = colorBlock.ColorMultiplier,
 						fadeDuration = colorBlock.FadeDuration,
 					};
-					_resourceDictionary.SetOrUpdateColorBlock(colorBlock.Name, d_ColorBlock);
+					_resourceDictionary.SetOrUpdateColorBlock(colorBlock.Name, unityColorBlock);
 				}
 			}
 		}
@@ -172,7 +172,7 @@ public class ResourceDictionaryLoader : MonoBehaviour
 	{
 		// Enum fields are cast from the stored values by number, so those values must follow
 		// Unity's numbering: FontStyle 1 is Bold and TextAnchor 4 is MiddleCenter.
-		UnityEngine.UI.FontData fontData = new UnityEngine.UI.FontData()
+		return new UnityEngine.UI.FontData()
 		{
 			font = FontFromString(styleFontData.FontName),
 			fontStyle = (FontStyle)styleFontData.FontStyle,
@@ -187,6 +187,5 @@ public class ResourceDictionaryLoader : MonoBehaviour
 			minSize = styleFontData.MinSize,
 			maxSize = styleFontData.MaxSize,
 		};
-		return fontData;
 	}
 }
