@@ -24,7 +24,7 @@ public class PlayfabUserManager : UserSystem
             {
                 CurrentUserProfile.AccountId = info.AccountInfo.PlayFabId;
                 CurrentUserProfile.DisplayName = info.AccountInfo.TitleInfo.DisplayName;
-                ((AdventureObject)CurrentUserProfile).Name = info.AccountInfo.Username;
+                CurrentUserProfile.Name = info.AccountInfo.Username;
                 CurrentUserProfile.IsGoogleConnected = info.AccountInfo.GoogleInfo != null;
                 CurrentUserProfile.IsFacebookConnected = info.AccountInfo.FacebookInfo != null;
                 if (info.AccountInfo.PrivateInfo != null)
