@@ -47,7 +47,7 @@ public class ImageTransition : MonoBehaviour
 		
 		iTween.ValueTo(image.gameObject, iTween.Hash(
         "from", image.color.a,
-        "to", (float) 1,
+        "to", 1f,
         "time", ImageFadeInTime,
         "onupdatetarget", gameObject, //This Object
         "onupdate", "FadeUpdate",

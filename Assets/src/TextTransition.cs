@@ -71,7 +71,7 @@ public class TextTransition : MonoBehaviour
 
         iTween.ValueTo(textObject.gameObject, iTween.Hash(
         "from", textObject.color.a,
-        "to", (float)1,
+        "to", 1f,
         "time", FadeInTime,
         "onupdatetarget", gameObject, //This Object
         "onupdate", "FadeUpdate",
