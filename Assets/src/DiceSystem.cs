@@ -139,7 +139,7 @@ public class DiceSystem : MonoBehaviour {
 			TagData = tagData
 		};
 
-		// Non-Basic rolls with several dice repeat while the latest batch all matches, and every
+		// Non-Standard rolls with several dice repeat while the latest batch all matches, and every
 		// batch stays in DieResults and TotalCount.
 		do
 		{
@@ -306,7 +306,7 @@ public class DiceSystem : MonoBehaviour {
 			}
 
 			// Marks the results as partial when the combined list ends in a matching batch under a
-			// non-Basic roll.
+			// non-Standard roll.
 			m_priorResults.IsPartialResults = ShouldRollAgain(m_config, m_priorResults);
 
 			m_resultAction(m_priorResults);

@@ -132,7 +132,7 @@ public class GameAnalyticsManager : MonoBehaviour {
     private void AdventureCompleteHandler(IAdventureContext context)
     {
         var visitedRoomCount = (int)context.Adventure.Global.GetAttributeValueOrZero("VisitedRoomCount");
-        // Any status other than Completed is reported as a failure, with the same room-count
+        // Any status other than Success is reported as a failure, with the same room-count
         // score.
         if (context.Status == CompleteAdventureStatus.Success)
         {
