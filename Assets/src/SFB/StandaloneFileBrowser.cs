@@ -1,6 +1,3 @@
-#if (UNITY_STANDALONE_WIN && !UNITY_EDITOR_OSX) || UNITY_EDITOR_WIN
-#endif
-
 //▽▽▽ C# Wrapper ▽▽▽
 
 namespace SFB
