@@ -164,14 +164,6 @@ public enum AkUnsupportedCallbackType
     AK_AudioInterruption        = (1 << 25) | (1 << 29)
 }
 
-public enum DeviceIdType
-{
-    None = 0,
-    Custom = 1,
-    Android = 2,
-    iOS = 3
-}
-
 public enum DynamicSequenceType
 {
 	DynamicSequenceType_SampleAccurate = 0,
