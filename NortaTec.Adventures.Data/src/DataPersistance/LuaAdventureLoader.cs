@@ -115,20 +115,20 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void DefineItemGenerator(DynValue luaTable)
         {
-            var q = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
+            var itemGenerator = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
 
-            q.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
-            q.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
+            itemGenerator.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
+            itemGenerator.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
 
-            if (q.EventGroups != null)
+            if (itemGenerator.EventGroups != null)
             {
-                foreach (var eventGroup in q.EventGroups)
+                foreach (var eventGroup in itemGenerator.EventGroups)
                 {
                     eventGroup.Value.Initialize();
                 }
             }
 
-            m_temporaryItemGenerators.Add(q);
+            m_temporaryItemGenerators.Add(itemGenerator);
             m_temporaryObjects.Clear();
             m_temporaryEvents.Clear();
             m_temporaryRollLookupTables.Clear();
@@ -136,14 +136,14 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void DefineRollLoookupTable(DynValue luaTable)
         {
-            var q = LuaReader.Read<RollLookupTable>(luaTable);
-            m_temporaryRollLookupTables.Add(q);
+            var lookupTable = LuaReader.Read<RollLookupTable>(luaTable);
+            m_temporaryRollLookupTables.Add(lookupTable);
         }
 
         private void DefineRollStringLookup(DynValue luaTable)
         {
-            var q = LuaReader.Read<RollStringLookupTable>(luaTable);
-            m_temporaryRollLookupTables.Add(q);
+            var lookupTable = LuaReader.Read<RollStringLookupTable>(luaTable);
+            m_temporaryRollLookupTables.Add(lookupTable);
         }
 
         private void DefineAdventure(DynValue luaTable)
@@ -183,16 +183,16 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void DefineMonster(DynValue luaTable)
         {
-            var q = LuaReader.Read<Monster>(luaTable);
-            q.Initialize();
-            m_temporaryObjects.Add(q);
+            var monster = LuaReader.Read<Monster>(luaTable);
+            monster.Initialize();
+            m_temporaryObjects.Add(monster);
         }
 
         private void DefineItem(DynValue luaTable)
         {
-            var q = LuaReader.Read<Item>(luaTable);
-            q.Initialize();
-            m_temporaryObjects.Add(q);
+            var item = LuaReader.Read<Item>(luaTable);
+            item.Initialize();
+            m_temporaryObjects.Add(item);
         }
 
         private void RegisterAdventureEvents(Script lua)
@@ -239,15 +239,15 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private T CreateEventReader<T>(DynValue luaTable)
         {
-            var q = LuaReader.Read<T>(luaTable);
-            var m = q as AdventureEvent as IQueryCriteriaAdventureEvent;
-            if (m != null)
+            var adventureEvent = LuaReader.Read<T>(luaTable);
+            var criteriaEvent = adventureEvent as IQueryCriteriaAdventureEvent;
+            if (criteriaEvent != null)
             {
-                m.Criteria = m_temporaryCriteria.ToList();
+                criteriaEvent.Criteria = m_temporaryCriteria.ToList();
                 m_temporaryCriteria.Clear();
             }
 
-            return q;
+            return adventureEvent;
         }
 
         private void RegistgerQueryCriteria<T>(Script lua, string globalName)
@@ -257,8 +257,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void CreateQueryCriteriaReader<T>(DynValue luaTable)
         {
-            var q = LuaReader.Read<T>(luaTable);
-            var criteria = q as IQueryCriteria;
+            var value = LuaReader.Read<T>(luaTable);
+            var criteria = value as IQueryCriteria;
             m_temporaryCriteria.Add(criteria);
         }
 
@@ -267,8 +267,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
             var sb = new StringBuilder(m_objectToStringMapping.ObjectToString(adventure));
             foreach (var room in adventure.Rooms)
             {
-                var s = m_objectToStringMapping.ObjectToString(room.Value);
-                sb.AppendLine(s);
+                var roomText = m_objectToStringMapping.ObjectToString(room.Value);
+                sb.AppendLine(roomText);
             }
 
             if (adventure.Global != null)

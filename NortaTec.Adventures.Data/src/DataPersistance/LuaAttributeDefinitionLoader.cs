@@ -44,8 +44,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void DefineAttribute(DynValue luaTable)
         {
-            var q = LuaReader.Read<AdventureAttributeDefinition>(luaTable);
-            m_adventureAttributeDefinitions.Add(q.Key, q);
+            var definition = LuaReader.Read<AdventureAttributeDefinition>(luaTable);
+            m_adventureAttributeDefinitions.Add(definition.Key, definition);
         }
 
     }

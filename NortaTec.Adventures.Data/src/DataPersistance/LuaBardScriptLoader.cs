@@ -82,15 +82,15 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private T CreateEventReader<T>(DynValue luaTable)
         {
-            var q = LuaReader.Read<T>(luaTable);
-            var m = q as AdventureEvent as IQueryCriteriaAdventureEvent;
-            if( m != null)
+            var adventureEvent = LuaReader.Read<T>(luaTable);
+            var criteriaEvent = adventureEvent as IQueryCriteriaAdventureEvent;
+            if( criteriaEvent != null)
             {
-                m.Criteria = m_temporaryCriteria.ToList();
+                criteriaEvent.Criteria = m_temporaryCriteria.ToList();
                 m_temporaryCriteria.Clear();
             }
 
-            return q;
+            return adventureEvent;
         }
 
         private void RegistgerQueryCriteria<T>(Script lua, string globalName)
@@ -100,8 +100,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void CreateQueryCriteriaReader<T>(DynValue luaTable)
         {
-            var q = LuaReader.Read<T>(luaTable);
-            var criteria = q as IQueryCriteria;
+            var value = LuaReader.Read<T>(luaTable);
+            var criteria = value as IQueryCriteria;
             m_temporaryCriteria.Add(criteria);
         }
 

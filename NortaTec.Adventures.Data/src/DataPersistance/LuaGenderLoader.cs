@@ -53,8 +53,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 		void DefineGender(DynValue luaTable)
 		{
-			var g = LuaReader.Read<Gender>(luaTable);
-			m_genders.Add(g);
+			var gender = LuaReader.Read<Gender>(luaTable);
+			m_genders.Add(gender);
 		}
 	}
 }
