@@ -166,9 +166,9 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
             if (Items != null)
             {
-                foreach (var object2 in Items)
+                foreach (var item in Items)
                 {
-                    object2.Initialize();
+                    item.Initialize();
                 }
             }
             else
