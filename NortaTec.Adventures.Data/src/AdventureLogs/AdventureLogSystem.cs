@@ -101,12 +101,11 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             WriteToCurrentAdventureLog(m_objectToStringMapping.ObjectToString(header));
             WriteToCurrentAdventureLog(m_objectToStringMapping.ObjectToString(new CharacterLogEntry(character)));
 
-            var log = new AdventureLog(this)
+            return new AdventureLog(this)
             {
                 Header = header,
                 LogFilePath = logFilePath
             };
-            return log;
         }
 
         public void WriteToAdventureLog<T>(IAdventureLog log, T entry)

@@ -592,9 +592,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
         public virtual DeathData DeadCheck()
         {
-            var returnVal = new DeathData();
-
-            return returnVal;
+            return new DeathData();
         }
 
         public virtual void ResetAttribute(string attribute)
