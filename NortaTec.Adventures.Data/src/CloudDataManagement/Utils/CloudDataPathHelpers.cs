@@ -51,14 +51,14 @@ namespace NortaTec.Adventures.Data.CloudDataManagement.Utils
 			return IpIndexFormat(ipId, MonsterIndexName);
 		}
 
-		static string IpStorageFormat(string ipIp, string pathName)
+		static string IpStorageFormat(string ipId, string pathName)
 		{
-			return string.Format("{0}-{1}", ipIp.ToLower(), pathName);
+			return string.Format("{0}-{1}", ipId.ToLower(), pathName);
 		}
 
-		static string IpIndexFormat(string ipIp, string pathName)
+		static string IpIndexFormat(string ipId, string pathName)
 		{
-			return string.Format("{0}{1}", ipIp.ToUpper(), pathName);
+			return string.Format("{0}{1}", ipId.ToUpper(), pathName);
 		}
 }
 }
