@@ -44,10 +44,10 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			}
 		}
 
-		string NameFromType(Type T)
+		string NameFromType(Type type)
 		{
 			string resultTableName;
-			if (m_typeToNameMap.TryGetValue(T, out resultTableName))
+			if (m_typeToNameMap.TryGetValue(type, out resultTableName))
 			{
 				return resultTableName;
 			}
@@ -56,16 +56,16 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			return string.Empty;
 		}
 		
-		string NameFromTypeWithDefault(Type T)
+		string NameFromTypeWithDefault(Type type)
 		{
 			string resultTableName;
-			if (m_typeToNameMap.TryGetValue(T, out resultTableName))
+			if (m_typeToNameMap.TryGetValue(type, out resultTableName))
 			{
 				return resultTableName;
 			}
 
 			// Falls back to the type's namespace-qualified full name when no name is registered.
-			return T.FullName;
+			return type.FullName;
 		}
 	}
 }
