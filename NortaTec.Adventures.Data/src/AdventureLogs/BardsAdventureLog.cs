@@ -15,7 +15,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
         public void Record<T>(T entry) where T:IAdventureLogEntry
         {
         }
-        public void Completed(AdventureCompletedReason abandoned)
+        public void Completed(AdventureCompletedReason reason)
         {
         }
     }

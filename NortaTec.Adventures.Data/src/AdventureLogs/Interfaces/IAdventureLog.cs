@@ -10,6 +10,6 @@ namespace NortaTec.Adventures.Data.AdventureLogs.Interfaces {
 		IAdventureLogHeader Header { get; }
 		IList<IAdventureLogEntry> Entries { get; }
 		void Record<T>(T entry) where T : IAdventureLogEntry;
-		void Completed(AdventureCompletedReason abandoned);
+		void Completed(AdventureCompletedReason reason);
 	}
 }

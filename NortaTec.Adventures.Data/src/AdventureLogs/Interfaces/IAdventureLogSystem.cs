@@ -7,7 +7,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs.Interfaces {
 	public interface IAdventureLogSystem {
 		void Initialize();
 		bool AdventureLogExists(string advenventureId, string characterId, bool inProgress);
-		IAdventureLog CreateNewAdventureLog(string advenventureId, Character characterId, bool forceReplace);
+		IAdventureLog CreateNewAdventureLog(string advenventureId, Character character, bool forceReplace);
 		IList<AdventureLogFileInfo>GetAdventureLogListing();
 		void WriteToAdventureLog<T>(IAdventureLog log, T entry);
 		IAdventureLog GetAdventureLog(Adventure adventure, Character character, bool inProgress);
