@@ -1,5 +1,6 @@
 using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.AdventureUtils;
 
 namespace NortaTec.Adventures.Data.AdventureEvents
 {
@@ -12,7 +13,7 @@ namespace NortaTec.Adventures.Data.AdventureEvents
 
 		public CompleteAdventureResult(CompleteAdventureEvent adventureEvent) : base(adventureEvent)
 		{
-			NextRoomId = "Complete1234";
+			NextRoomId = AdventureEventHelpers.CompletedRoomId;
 			Status = adventureEvent.Status;
 		}
 	}
