@@ -33,7 +33,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			m_characterTypes = new List<CharacterType>();
 			var script = new Script();
 
-			script.Globals["characterType"] = (Action<DynValue>)DefineCharacterTypes;
+			script.Globals["characterType"] = (Action<DynValue>)DefineCharacterType;
 
 			// Any read or script error is printed and swallowed; the count below then reports only
 			// the types read before it.
@@ -52,7 +52,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			return m_characterTypes;
 		}
 
-		void DefineCharacterTypes(DynValue luaTable)
+		void DefineCharacterType(DynValue luaTable)
 		{
 			var characterType = LuaReader.Read<CharacterType>(luaTable);
 			// Order follows the script's calls, and repeated definitions are all kept.

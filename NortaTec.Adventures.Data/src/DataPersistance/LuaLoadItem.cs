@@ -25,13 +25,13 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			m_dataLoader = dataLoader;
 		}
 
-		TValue m_results;
+		TValue m_result;
 
 		public virtual TValue Load(string filename)
 		{
 			// Reset so a script that never calls the function returns default(TValue), such as
 			// null for a class.
-			m_results = default(TValue);
+			m_result = default(TValue);
 
 			var script = new Script();
 			// Lets the Monster returned by CreateMonster travel back into the script as userdata.
@@ -53,7 +53,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			// Prints only the type name; nothing here shows whether an item was actually defined.
 			Console.WriteLine("Items Loaded: " + typeof(TValue));
 
-			return m_results;
+			return m_result;
 		}
 
 		public virtual void Save(string luaFunctionName, TValue value, string filename, IObjectToStringMapping objectToStringMapping)
@@ -69,7 +69,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		{
 			var item = LuaReader.Read<TValue>(luaTable);
 			// Overwrites any earlier definition, so only the last call in the script is kept.
-			m_results = item;
+			m_result = item;
 		}
 
 		Monster CreateMonster(DynValue luaTable)

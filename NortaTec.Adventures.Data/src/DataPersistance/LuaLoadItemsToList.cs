@@ -63,9 +63,9 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			StringBuilder builder = new StringBuilder();
 			// Serialized one at a time so each item comes out as its own top-level text; an empty
 			// list writes an empty file.
-			foreach (TValue tValue in list)
+			foreach (TValue item in list)
 			{
-				builder.AppendLine(m_objectToStringMapping.ObjectToString(tValue));
+				builder.AppendLine(m_objectToStringMapping.ObjectToString(item));
 			}
 
 			m_dataLoader.SaveStringToFile(filename, builder.ToString());
