@@ -503,11 +503,11 @@ namespace NortaTec.Adventures.Data.AdventureModels
                     }
                     else
                     {
-                        foreach (var def in Items.Where(t => t.Name.Equals(item.Name) && (int)t.GetAttributeValueOrZero(AttribKeys.QUANTITY) < stackLimit))
+                        foreach (var existingStack in Items.Where(t => t.Name.Equals(item.Name) && (int)t.GetAttributeValueOrZero(AttribKeys.QUANTITY) < stackLimit))
                         {
-                            int currQty = (int)def.GetAttributeValueOrZero(AttribKeys.QUANTITY);
+                            int currQty = (int)existingStack.GetAttributeValueOrZero(AttribKeys.QUANTITY);
                             int add = Math.Min(quantity, stackLimit - currQty);
-                            def.GetAttributeOrAdd(AttribKeys.QUANTITY).Value += add;
+                            existingStack.GetAttributeOrAdd(AttribKeys.QUANTITY).Value += add;
 
                             // this is confusing:  an inventory item is ADDED but acquired item gets subracted...
                             quantity -= add;
