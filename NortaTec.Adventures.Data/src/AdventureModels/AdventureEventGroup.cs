@@ -57,7 +57,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
 			// Grab group start by looking for the starting events Id == 1
 			var firstEvent = m_eventsById.FirstOrDefault(t => t.Key == 1);
-			CurrentAdventureEvent = firstEvent.Value != null ? firstEvent.Value : null;
+			CurrentAdventureEvent = firstEvent.Value;
 		}
 
 		public AdventureEvent GetEvent(int id)
