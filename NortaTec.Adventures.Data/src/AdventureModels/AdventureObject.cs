@@ -166,9 +166,9 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
             if (Items != null)
             {
-                foreach (var object2 in Items)
+                foreach (var item in Items)
                 {
-                    object2.Initialize();
+                    item.Initialize();
                 }
             }
             else
@@ -592,9 +592,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
         public virtual DeathData DeadCheck()
         {
-            var returnVal = new DeathData();
-
-            return returnVal;
+            return new DeathData();
         }
 
         public virtual void ResetAttribute(string attribute)
