@@ -100,7 +100,7 @@ namespace Assets.Scripts
 
             dialogViewModel.Close += DialogViewModelClosed;
 
-            dialogTracker.View = (GameObject)Instantiate(DialogContent);
+            dialogTracker.View = Instantiate(DialogContent);
             dialogTracker.View.transform.SetParent(ParentTransform, false);
             // Moving the view to last sibling after its overlay draws it above its own overlay and
             // above every earlier dialog.
@@ -118,7 +118,7 @@ namespace Assets.Scripts
         /// </summary>
         private GameObject CreateBlockOverlay()
         {
-            var blockOverlay = (GameObject)Instantiate(BlockOverlay);
+            var blockOverlay = Instantiate(BlockOverlay);
             blockOverlay.transform.SetParent(ParentTransform, false);
             blockOverlay.transform.SetAsLastSibling();
             blockOverlay.SetActive(true);
