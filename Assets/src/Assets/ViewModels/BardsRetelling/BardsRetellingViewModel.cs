@@ -26,7 +26,7 @@ namespace Assets.ViewModels.BardsRetelling
                          Title =
                              "Tales of the Hero " + character.Name + " through the journey of " +
                              adventure.Name,
-                         BackCommand = new Command("BACK", () => NavigationSignals.SetTopLevelView.Dispatch(2))
+                         BackCommand = new Command("BACK", () => NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseExistingCharacter))
                      };
             BuildRetelling();
         }

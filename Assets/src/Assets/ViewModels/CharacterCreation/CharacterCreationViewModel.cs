@@ -39,7 +39,7 @@ namespace Assets.ViewModels.CharacterCreation
 			if (CurrentViewModel == null)
 			{
 				GoForward(new CreationInfoViewModel(this, m_creationEngine));
-				NavigationSignals.SetTopLevelView.Dispatch(2);
+				NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseExistingCharacter);
 			}
 		}
 

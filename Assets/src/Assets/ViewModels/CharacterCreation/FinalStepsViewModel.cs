@@ -79,7 +79,7 @@ namespace Assets.ViewModels.CharacterCreation
 				userProfile.CurrentCharacterGuid = character.Guid;
 			}
 
-			NavigationSignals.SetTopLevelView.Dispatch(0);
+			NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.ChooseAdventure);
 		}
 
 		public void ReRoll()
@@ -87,7 +87,7 @@ namespace Assets.ViewModels.CharacterCreation
 			ViewSignals.ShowDialog.Dispatch(new AdventureFrameYesNoDialogViewModel("Discard", "Are you sure you want to Discard this Character?", 
 				()=>
 				{
-					NavigationSignals.SetTopLevelView.Dispatch(1);
+					NavigationSignals.SetTopLevelView.Dispatch(NavigationViewNames.CreateCharacter);
 				}, 
 				() =>
 				{
