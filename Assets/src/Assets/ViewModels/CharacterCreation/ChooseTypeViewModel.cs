@@ -26,7 +26,7 @@ namespace Assets.ViewModels.CharacterCreation
 
 		private void OnShowLore(SelectableViewModel<CharacterType> viewModel)
 		{
-			AboutTypeViewModel aboutKindredViewModel = new AboutTypeViewModel(viewModel.Data, m_creationEngine.Character, m_creationEngine, (c) =>
+			AboutTypeViewModel aboutTypeViewModel = new AboutTypeViewModel(viewModel.Data, m_creationEngine.Character, m_creationEngine, (c) =>
 			{
 				Parent.GoBack();
 
@@ -34,7 +34,7 @@ namespace Assets.ViewModels.CharacterCreation
 				GoForward();
 			}, Parent);
 
-			Parent.GoForward(aboutKindredViewModel);
+			Parent.GoForward(aboutTypeViewModel);
 		}
 
 		private void OnTypeSelected(SelectableViewModel<CharacterType> selectableViewModel)
