@@ -115,7 +115,7 @@ namespace Assets.ViewModels
         {
             NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(LoginCompleteHandler);
 
-            global::NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelView.AddListener((t) => NavigateToTopLevelView(t));
+            NavigationSignals.SetTopLevelView.AddListener((t) => NavigateToTopLevelView(t));
             NavigationSignals.SetTopLevelViewModel.AddListener(NavigateToTopLevelViewModel);
             NavigationSignals.ChooseExistingCharacter.AddListener(NavigateToChooseExistingCharacter);
             NavigationSignals.AdventureScoreScreen.AddListener(NavigateToAdventureScore);

@@ -37,7 +37,7 @@ namespace Assets.ViewModels.AdventureRunner
             Header = new CommonHeaderViewModel()
             {
                 Title = Character.Name + " Information",
-                BackCommand = new global::SimpleBind.EventBinding.Command("Pick up remaining items", PickupRemainingItems)
+                BackCommand = new SimpleBind.EventBinding.Command("Pick up remaining items", PickupRemainingItems)
             };
         }
         
