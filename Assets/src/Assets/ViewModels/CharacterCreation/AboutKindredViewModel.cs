@@ -64,7 +64,7 @@ namespace Assets.ViewModels.CharacterCreation
                     }
                 }
 
-                if ((additive > 0f)) {
+                if (additive > 0f) {
                     if (attribute == null) {
                         AdventureObject.AttributeDefinitions.TryGetValue(modifiers.Key, out attribute);
                     }
@@ -74,7 +74,7 @@ namespace Assets.ViewModels.CharacterCreation
                                    });
                     neutrals.Remove(attribute);
                 }
-                else if ((multiplier > 1)) {
+                else if (multiplier > 1) {
                     var baseValue = m_character.GetAttributeValueOrZero(modifiers.Key);
                     advantages.Add(new ModifiedAttributeViewModel()
                                    {
@@ -84,7 +84,7 @@ namespace Assets.ViewModels.CharacterCreation
                                    });
                     neutrals.Remove(attribute);
                 }
-                else if ((multiplier < 1)) {
+                else if (multiplier < 1) {
                     var baseValue = m_character.GetAttributeValueOrZero(modifiers.Key);
                     disadvantages.Add(new ModifiedAttributeViewModel()
                                    {
@@ -94,7 +94,7 @@ namespace Assets.ViewModels.CharacterCreation
                                    });
                     neutrals.Remove(attribute);
                 }
-                else if ((additive < 0f)) {
+                else if (additive < 0f) {
                     if (attribute == null) {
                         AdventureObject.AttributeDefinitions.TryGetValue(modifiers.Key, out attribute);
                     }

@@ -65,7 +65,7 @@ namespace Assets.ViewModels.CharacterCreation
                     }
                 }
 
-                if ((additive > 0f)) {
+                if (additive > 0f) {
                     if (attribute == null) {
                         AdventureObject.AttributeDefinitions.TryGetValue(modifiers.Key, out attribute);
                     }
@@ -75,7 +75,7 @@ namespace Assets.ViewModels.CharacterCreation
                     });
                     neutrals.Remove(attribute);
                 }
-                else if ((multiplier > 1)) {
+                else if (multiplier > 1) {
                     var baseValue = m_character.GetAttributeValueOrZero(modifiers.Key);
                     advantages.Add(new ModifiedAttributeViewModel()
                     {
@@ -85,7 +85,7 @@ namespace Assets.ViewModels.CharacterCreation
                     });
                     neutrals.Remove(attribute);
                 }
-                else if ((multiplier < 1)) {
+                else if (multiplier < 1) {
                     var baseValue = m_character.GetAttributeValueOrZero(modifiers.Key);
                     disadvantages.Add(new ModifiedAttributeViewModel()
                     {
@@ -95,7 +95,7 @@ namespace Assets.ViewModels.CharacterCreation
                     });
                     neutrals.Remove(attribute);
                 }
-                else if ((additive < 0f)) {
+                else if (additive < 0f) {
                     if (attribute == null) {
                         AdventureObject.AttributeDefinitions.TryGetValue(modifiers.Key, out attribute);
                     }
