@@ -67,8 +67,7 @@ namespace Assets.Converters
                                     }
                                     else
                                     {
-                                        var t = LoadTexture(r.LocalPath);
-                                        deferredResult.SetFinalValue(t);
+                                        deferredResult.SetFinalValue(LoadTexture(r.LocalPath));
                                     }
                                 });
                                 // Textures loaded through this deferred branch are not added to

@@ -24,9 +24,7 @@ namespace Assets.Scripts
         {
             var sharedAdventureRecords = this.GetSharedAdventureRecords();
 
-            var adventures = new List<Adventure>();
-
-            return adventures;
+            return new List<Adventure>();
         }
 
         private object GetSharedAdventureRecords()
