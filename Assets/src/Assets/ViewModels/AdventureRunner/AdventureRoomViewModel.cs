@@ -102,11 +102,11 @@ namespace Assets.ViewModels.AdventureRunner
 			{
 				foreach (Match match in matches)
 				{
-					var newVal = new AdventureExpression(match.Value);
+					var expression = new AdventureExpression(match.Value);
 
-					var replace = newVal.Evaluate(m_adventureContext) ?? string.Empty;
+					var replacement = expression.Evaluate(m_adventureContext) ?? string.Empty;
 
-					description = description.Replace(match.Value, replace.ToString());
+					description = description.Replace(match.Value, replacement.ToString());
 				}
 			}
 
