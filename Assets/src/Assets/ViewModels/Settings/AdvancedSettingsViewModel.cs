@@ -73,10 +73,10 @@ namespace Assets.ViewModels.Settings
 			{
 				new ExtensionFilter("Adventure Packages", "adventurepkg")
 			};
-			var path = StandaloneFileBrowser.OpenFilePanel("Choose Adventure Package", string.Empty, extensions, false);
-			if (path.Length == 1 && !string.IsNullOrEmpty(path[0]))
+			var paths = StandaloneFileBrowser.OpenFilePanel("Choose Adventure Package", string.Empty, extensions, false);
+			if (paths.Length == 1 && !string.IsNullOrEmpty(paths[0]))
 			{
-				if (ImportAdventurePackage(path[0]))
+				if (ImportAdventurePackage(paths[0]))
 				{
 					AdventureSignals.AdventureImported.Dispatch();
 					ViewSignals.ShowDialog.Dispatch(new OkDialogViewModel("Import Successful", "Adventure Imported"));
