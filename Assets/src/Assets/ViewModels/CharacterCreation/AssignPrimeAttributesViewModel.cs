@@ -38,13 +38,13 @@ namespace Assets.ViewModels.CharacterCreation
         public bool CanContinue  { get { return !IsPlacingAttribute && AllValuesAssigned; } }
         public bool AllValuesAssigned { get; private set; }
 
-        private void DragStartedHandler(object obj)
+        private void DragStartedHandler(object draggedObject)
         {
             IsPlacingAttribute = true;
         }
 
 
-        private void DragEndedHandler(object obj)
+        private void DragEndedHandler(object draggedObject)
         {
             IsPlacingAttribute = false;
         }
