@@ -44,22 +44,21 @@ namespace NortaTec.Adventures.AdventureEventProcessors
             return result;
         }
 
-        private int DetermineLookupKey(SetTagFromLookupEvent adventureFromLookupEvent, IAdventureContext context)
+        private int DetermineLookupKey(SetTagFromLookupEvent adventureEvent, IAdventureContext context)
         {
-            if(!String.IsNullOrEmpty(adventureFromLookupEvent.LookupKeyTarget))
+            if(!String.IsNullOrEmpty(adventureEvent.LookupKeyTarget))
             {
-                AdventureObject target = context.DetermineTarget(adventureFromLookupEvent.LookupKeyTarget);
+                AdventureObject target = context.DetermineTarget(adventureEvent.LookupKeyTarget);
                 if(target != null)
                 {
-                    int target1 = (int)target.GetAttributeValueOrZero(adventureFromLookupEvent.LookupKeyAttribute);
-                    return target1;
+                    return (int)target.GetAttributeValueOrZero(adventureEvent.LookupKeyAttribute);
                 }
                 else
                 {
-                    Console.WriteLine("Invalid LookupKey Target: " + adventureFromLookupEvent.LookupKeyTarget);
+                    Console.WriteLine("Invalid LookupKey Target: " + adventureEvent.LookupKeyTarget);
                 }
             }
-            return adventureFromLookupEvent.LookupKey;
+            return adventureEvent.LookupKey;
         }
     }
 }
