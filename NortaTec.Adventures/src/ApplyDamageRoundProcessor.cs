@@ -26,8 +26,8 @@ public class ApplyDamageRoundProcessor : AbstractRoundProcessor
         }
 
         #region apply dmg to players
-            AdventureObject target2 = context.CurrentRound.PlayerAssignedDamage.Target;
-            if (target2 != null)
+            AdventureObject player = context.CurrentRound.PlayerAssignedDamage.Target;
+            if (player != null)
             {
                 DamageAssignment assignedDamage = context.CurrentRound.PlayerAssignedDamage;
 
@@ -37,8 +37,8 @@ public class ApplyDamageRoundProcessor : AbstractRoundProcessor
 
                 if(totalDamage > 0)
                 {
-                    target2.ModifyAttribute("CON", -totalDamage);
-                    assignedDamage.IsDead = target2.DeadCheck().IsDead;
+                    player.ModifyAttribute("CON", -totalDamage);
+                    assignedDamage.IsDead = player.DeadCheck().IsDead;
                 }
 
                 assignedDamage.CalculateTotalDamage();
