@@ -121,8 +121,8 @@ namespace NortaTec.Adventures.AdventureEvents
             //Remove Monsters from Room that are alive (if Players won)
             if (combatContext.PlayersSurvived)
             {
-                var rooms = context.CurrentRoom.Items.OfType<Monster>().Cast<AdventureObject>().ToList();
-                foreach(var monster in rooms)
+                var monsters = context.CurrentRoom.Items.OfType<Monster>().Cast<AdventureObject>().ToList();
+                foreach(var monster in monsters)
                 {
                     if (monster.IsAttributeFlagTrue("RESPAWN") == false)
                     {
