@@ -45,8 +45,8 @@ namespace NortaTec.Adventures.AdventureEvents
                 AdventureSignals.UserInteractionComplete.Dispatch(context);
             }
             var hitTarget = adventureEvent.ToHit;
-            var con = context.Character.GetAttributeValueOrZero(adventureEvent.Attribute);
-            var success = adventureEvent.RollResults.TotalCount >= SavingRollEvent.MinimumNeeded && con + adventureEvent.RollResults.TotalCount >= hitTarget;
+            var attributeValue = context.Character.GetAttributeValueOrZero(adventureEvent.Attribute);
+            var success = adventureEvent.RollResults.TotalCount >= SavingRollEvent.MinimumNeeded && attributeValue + adventureEvent.RollResults.TotalCount >= hitTarget;
 
             if (
                 !success
