@@ -60,7 +60,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
         public IAdventureEventContextResult LastChildContextResult { get; private set; }
 
-        readonly Stack<IAdventureEventContext> m_childContextQueue = new Stack<IAdventureEventContext>();
+        readonly Stack<IAdventureEventContext> m_childContextStack = new Stack<IAdventureEventContext>();
 
         public AdventureContext(Adventure adventure, Character character, IAdventureLog log, IAdventureEventSystem adventureEventSystem, UserProfile userProfile)
         {
@@ -133,7 +133,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
                     Adventure.Global.ModifyAttribute("VisitedRoomCount", 1f);
                     AdventureAttribute visitedRoomAttr;
-                    (mostRecentRoomEntry.Room as AdventureObjectLog).Attributes.TryGetValue("VISITED", out visitedRoomAttr);
+                    mostRecentRoomEntry.Room.Attributes.TryGetValue("VISITED", out visitedRoomAttr);
                     if(visitedRoomAttr == null || visitedRoomAttr.Value.EpsilonZero())
                         Adventure.Global.ModifyAttribute("VisitedRoomUniqueCount", 1f);
 
@@ -223,9 +223,9 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                     continue;
                 }
 
-                var roomAdvenvetResult = logEntry as IAdventureEventResult;
-                if (roomAdvenvetResult != null)
-                    nextEventId = roomAdvenvetResult.NextEventId;
+                var eventResult = logEntry as IAdventureEventResult;
+                if (eventResult != null)
+                    nextEventId = eventResult.NextEventId;
             }
 
             if (mostRecentPlayerEntry != null)
@@ -344,7 +344,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
         public void PushContext(IAdventureEventContext childContext)
         {
-            m_childContextQueue.Push(childContext);
+            m_childContextStack.Push(childContext);
             LastChildContextResult = null;
 
             m_currentChildContext = childContext;
@@ -355,12 +355,12 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
             IAdventureEventContext childContext = null;
             LastChildContextResult = result;
 
-            if (m_childContextQueue.Count > 0)
+            if (m_childContextStack.Count > 0)
             {
-                childContext = m_childContextQueue.Pop();
+                childContext = m_childContextStack.Pop();
 
-                if (m_childContextQueue.Count > 0)
-                    m_currentChildContext = m_childContextQueue.Peek();
+                if (m_childContextStack.Count > 0)
+                    m_currentChildContext = m_childContextStack.Peek();
                 else
                     m_currentChildContext = null;
             }
@@ -394,7 +394,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
             var lTarget = target.ToLower();
 
             Func<AdventureObject> func;
-            foreach (var context in m_childContextQueue.Reverse())
+            foreach (var context in m_childContextStack.Reverse())
             {
                 if (context.Targets.TryGetValue(lTarget, out func))
                     return func();
