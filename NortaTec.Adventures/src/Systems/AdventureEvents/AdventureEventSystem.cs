@@ -3,6 +3,7 @@ using System;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
+using NortaTec.Adventures.Data.AdventureUtils;
 using NortaTec.Adventures.AdventureEvents;
 using NortaTec.Adventures.AdventureEventProcessors;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
@@ -96,7 +97,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 				else
 				{
 					Console.WriteLine ("NextEventId not found: " + result.NextEventId);
-					result.NextEventId = int.MaxValue - 1;
+					result.NextEventId = AdventureEventHelpers.InvalidEventId;
 				}
 			}
 

@@ -8,6 +8,7 @@ using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureSignals;
+using NortaTec.Adventures.Data.AdventureUtils;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
@@ -454,7 +455,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
                     MoveToRoom(result.NextRoomId);
                 }
-                else if(result.NextEventId == int.MaxValue - 1)
+                else if(result.NextEventId == AdventureEventHelpers.InvalidEventId)
                 {
                     // Error Occurred
                     ErrorSignals.Error.Dispatch(string.Format("Invalid Next Event Id:\nRoom ID: {0}\nRoom Name: {1}\nEvent Type:{2}", CurrentRoom.Id, CurrentRoom.Name, CurrentRoom.EventGroup.CurrentAdventureEvent.GetType().Name));
