@@ -137,7 +137,7 @@ namespace NortaTec.Adventures.Systems
             else
             {
                 ErrorSignals.Error.Dispatch("Failed to load Adventure: " + result.ErrorMessage);
-                NavigationSignals.SetTopLevelView.Dispatch(0);
+                NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
             }
         }
 
@@ -161,7 +161,7 @@ namespace NortaTec.Adventures.Systems
 
             NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
 
-            NavigationSignals.SetTopLevelView.Dispatch(0);
+            NavigationSignals.SetTopLevelView.Dispatch(NavigationSignals.TopLevelViews.ChooseAdventure);
         }
 
         private void AbandonPausedAdventure(string adventureId, string characterId)
