@@ -16,8 +16,8 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
                 foreach (Match m in matches)
                 {
                     var expression = new AdventureExpression(m.Value);
-                    var obj = expression.Evaluate(context) ?? string.Empty;
-                    outputString = outputString.Replace(m.Value, obj.ToString());
+                    var value = expression.Evaluate(context) ?? string.Empty;
+                    outputString = outputString.Replace(m.Value, value.ToString());
                 }
             return outputString;
         }
@@ -49,10 +49,10 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
             return node.Execute(context);
         }
 
-        private static Node ParseInput(string testInput)
+        private static Node ParseInput(string expression)
         {
             Node root = null;
-            var texts = testInput.Split('.');
+            var texts = expression.Split('.');
             if (texts.Any())
             {
                 root = BuildNodeFrom(texts[0]);
@@ -155,9 +155,9 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
                 var name = ValueAsString(adventure);
                 if (name == null) return Input;
 
-                var obj = Input as AdventureObject;
-                if (obj != null)
-                    return obj.Items.FirstOrDefault(t => t.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase));
+                var inputObject = Input as AdventureObject;
+                if (inputObject != null)
+                    return inputObject.Items.FirstOrDefault(t => t.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase));
 
                 var context = Input as IAdventureContext;
                 return context != null ? context.DetermineTarget(name) : null;
@@ -177,10 +177,10 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
                 if (inputArgs == null)
                     return null;
 
-                var strs = inputArgs.Split(':');
-                ParseTarget(strs[0], adventure);
-                if (strs.Length > 1)
-                    return GetValueFromTarget(strs[1]);
+                var parts = inputArgs.Split(':');
+                ParseTarget(parts[0], adventure);
+                if (parts.Length > 1)
+                    return GetValueFromTarget(parts[1]);
 
                 return Target;
             }
@@ -246,15 +246,14 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 
                 var funcEnd = text.IndexOfAny(new[] { '(' });
                 var param = funcEnd >= 0 ? text.Substring(funcEnd + 1, text.Length - 2 - funcEnd).Trim('\"') : text;
-                var i = Math.Abs(int.Parse(param));
-                var obj = Input as AdventureObject;
-                if (obj != null)
+                var index = Math.Abs(int.Parse(param));
+                var inputObject = Input as AdventureObject;
+                if (inputObject != null)
                 {
-                    var index = i;
-                    if (index > 0 && obj.Items.Count > 0) index = index % obj.Items.Count;
+                    if (index > 0 && inputObject.Items.Count > 0) index = index % inputObject.Items.Count;
 
-                    if(index < obj.Items.Count)
-                        return obj.Items[index];
+                    if(index < inputObject.Items.Count)
+                        return inputObject.Items[index];
                 }
 
                 return null;
@@ -272,8 +271,8 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 
                 var funcEnd = text.IndexOfAny(new[] { '(' });
                 var name = funcEnd >= 0 ? text.Substring(funcEnd + 1, text.Length - 2 - funcEnd).Trim('\"') : text;
-                var obj = Input as AdventureObject;
-                return obj?.Items.FirstOrDefault(t => t.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase));
+                var inputObject = Input as AdventureObject;
+                return inputObject?.Items.FirstOrDefault(t => t.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase));
             }
         }
     }
