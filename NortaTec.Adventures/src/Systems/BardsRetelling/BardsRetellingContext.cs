@@ -158,15 +158,15 @@ namespace NortaTec.Adventures.Systems.BardsRetelling
 
 		public AdventureObject DetermineTarget(string target)
 		{
-			var sanitizedMask = target.ToLower();
+			var lowerTarget = target.ToLower();
 
 			Func<AdventureObject> handler;
-			if (Targets.TryGetValue(sanitizedMask, out handler))
+			if (Targets.TryGetValue(lowerTarget, out handler))
 			{
 				return handler();
 			}
 
-			Console.WriteLine("Invalid Target: " + sanitizedMask);
+			Console.WriteLine("Invalid Target: " + lowerTarget);
 
 			return null;
 		}
