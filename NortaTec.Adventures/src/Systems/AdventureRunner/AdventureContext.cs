@@ -314,7 +314,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
         public void MoveToRoom(string roomId)
         {
-            if(roomId == "Complete1234")
+            if(roomId == AdventureEventHelpers.CompletedRoomId)
             {
                 AdventureCompleted();
                 return;
@@ -329,9 +329,9 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
                 string notFoundRoomId;
                 if (Adventure.Tags.TryGetValue("NotFoundRoomId", out notFoundRoomId))
-                    MoveToRoom(roomId == notFoundRoomId ? "Complete1234" : notFoundRoomId);
+                    MoveToRoom(roomId == notFoundRoomId ? AdventureEventHelpers.CompletedRoomId : notFoundRoomId);
                 else
-                    MoveToRoom("Complete1234");
+                    MoveToRoom(AdventureEventHelpers.CompletedRoomId);
             }
         }
 
